@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public class BonusSheet : MenuSheet
+{
+    public WidgetHelper[] Games;
+
+    public override void ActivateSheet()
+    {
+        base.ActivateSheet();
+
+        foreach (WidgetHelper go in Games)
+        {
+            Tag t = go.GetComponent<Tag>();
+
+            // The Tag StringValue is the partner app id. IntValue then holds the installed count,
+            // which the selection handler reads later.
+            t.IntValue = StaticInterop.AppsInstalled(new string[] { t.StringValue });
+
+            if (t.IntValue > 0)
+            {
+                (go.Widgets[1] as UILabel).text = "+5%";
+                (go.Widgets[0] as UISprite).color = Color.white;
+            }
+            else
+            {
+                (go.Widgets[0] as UISprite).color = Color.grey;
+                (go.Widgets[1] as UILabel).text = "install";
+            }
+        }
+    }
+
+    public void OnGameSelected()
+    {
+        Tag t = UIButton.current.GetComponent<Tag>();
+
+        // Only a value of exactly 1 skips the store page, so that page opens only for apps that
+        // are not installed.
+        if (t.IntValue == 1)
+        {
+            return;
+        }
+
+        StaticInterop.ShowAppStorePage(t.StringValue, true);
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class DepotDoorHelper : MonoBehaviour {
+	private IWDepot _depot;
+
+	void Start () {
+		// Looked up once at Start; the door events below do not use it yet.
+		_depot = GetComponentInParent<IWDepot>();
+	}
+
+	void OnDoorClosed() {
+	}
+	
+	void OnDoorOpen() {
+	}
+}
