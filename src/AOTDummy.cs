@@ -9,6 +9,6 @@ public class AOTDummy {
 	/// </summary>
 	public static void Dummy() {
         // Dictionary
-        Dictionary<int, CalviRa<IList>> chunks;
+        Dictionary<int, BetterList<IList>> chunks;
 	}		
 }

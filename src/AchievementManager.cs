@@ -15,7 +15,7 @@ public class AchievementManager
     /// Holds the last raw value per key as int, float or bool, and is saved as is.
     /// </summary>
     Dictionary<string, object> _progress = new Dictionary<string, object>();
-    PelneVia.CallbackArg _unlockCallback;
+    SSTools.CallbackArg _unlockCallback;
     bool _services;
 
     static AchievementManager _instance;
@@ -33,7 +33,7 @@ public class AchievementManager
     {
     }
 
-    public PelneVia.CallbackArg UnlockCallback
+    public SSTools.CallbackArg UnlockCallback
     {
         set { _unlockCallback = value; }
     }

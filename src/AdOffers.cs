@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelneVia;
+using static SSTools;
 
 /// <summary>
 /// A base provider that does nothing: no video or wall is ever ready. Providers override what they
@@ -14,10 +14,10 @@ public class AdOffers
     /// Subclasses are expected to keep this up to date; the base never changes it from 0.
     /// </summary>
     protected int _totalCredits; // cache total for efficiency
-    protected PelneVia.CallbackArg _onVideoSuccess;
-    protected PelneVia.Callback _onVideoFailed;
-    protected PelneVia.CallbackArg _onWallCompleted;
-    protected PelneVia.CallbackArg _onAvailabilityChanged;
+    protected SSTools.CallbackArg _onVideoSuccess;
+    protected SSTools.Callback _onVideoFailed;
+    protected SSTools.CallbackArg _onWallCompleted;
+    protected SSTools.CallbackArg _onAvailabilityChanged;
 
     public AdOffers()
     {
@@ -28,7 +28,7 @@ public class AdOffers
         return _init;
     }
 
-    public virtual void Initialize(string userid, PelneVia.CallbackArg onAvailabilityChanged = null)
+    public virtual void Initialize(string userid, SSTools.CallbackArg onAvailabilityChanged = null)
     {
         _userid = userid;
         _onAvailabilityChanged = onAvailabilityChanged;

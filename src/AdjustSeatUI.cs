@@ -10,7 +10,7 @@ public class AdjustSeatUI : MonoBehaviour
     public UISlider FwdBck;
 
     bool _done;
-    PelneVia.Callback _completedCallback;
+    SSTools.Callback _completedCallback;
     // keep track of values because sync with slider
     VehicleInputManager _vim;
     float _updown = 0;
@@ -64,7 +64,7 @@ public class AdjustSeatUI : MonoBehaviour
         UIHelper.Instance.RemoveAll(transform);
     }
 
-    public void Show(VehicleInputManager vim, PelneVia.Callback completed)
+    public void Show(VehicleInputManager vim, SSTools.Callback completed)
     {
         _done = false;
         _vim = vim;

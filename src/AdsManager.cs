@@ -1,14 +1,14 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
 using GoogleMobileAds.Api;
-using PelneVia;
+using static SSTools;
 
 public class AdsManager
 {
     BannerView _banner;
     bool _showBanner;
     bool _bannerReady;
-    PelneVia.Callback _onCompleted;
+    SSTools.Callback _onCompleted;
     string _userid;
     bool _adVisible;
     bool _init;
@@ -109,7 +109,7 @@ public class AdsManager
         _bannerReady = false;
     }
 
-    public void ShowRewardedVideo(PelneVia.Callback onCompleted)
+    public void ShowRewardedVideo(SSTools.Callback onCompleted)
     {
         // While an IronSource video is open, calling again does nothing.
         if(_is.IsVideoOpen())
@@ -147,7 +147,7 @@ public class AdsManager
         _adVisible = true;
     }
 
-    public void ShowVideo(PelneVia.Callback done = null)
+    public void ShowVideo(SSTools.Callback done = null)
     {
         if (Advertisement.isShowing)
             return;

@@ -1,3 +1,4 @@
+using SSToolsNative;
 using UnityEngine;
 
 public class BonusSheet : MenuSheet

@@ -53,7 +53,7 @@ public class GTSGameManager : CarGameManager
     {
       if (_stats == null)
       {
-        _stats = LocalPlayer.Instance().ActiveProfile.AddStats();
+        _stats = global::LocalPlayer.Instance().ActiveProfile.AddStats();
         _stats.VehicleId = _local.VehicleID;
       }
       return _stats;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using static PelneVia;
+using static SSTools;
 
 public class HelpUI:MonoBehaviour
 {

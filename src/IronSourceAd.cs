@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using static PelneVia;
+using static SSTools;
 
 /// <summary>
 /// Rewarded video provider. Event handlers are attached in the constructor, so each instance adds
@@ -147,7 +147,7 @@ public class IronSourceAd:AdOffers
         Debug.Log("IronSource: RewardedVideoAvailabilityChangedEvent - " + available);
         _videoAvailable = available;
         if (_onAvailabilityChanged != null)
-            _onAvailabilityChanged(_videoAvailable,_wallAvailable);
+            _onAvailabilityChanged(new object[] {_videoAvailable,_wallAvailable});
     }
 
     //Invoked when the user starts viewing the RewardedVideo ad.
@@ -190,7 +190,7 @@ public class IronSourceAd:AdOffers
     {
         _wallAvailable = canShowOfferwall;
         if (_onAvailabilityChanged != null)
-            _onAvailabilityChanged(_videoAvailable,_wallAvailable);
+            _onAvailabilityChanged(new object[] {_videoAvailable,_wallAvailable});
     }
 
     //Invoked when the Offerwall successfully loads for the user.
@@ -216,7 +216,7 @@ public class IronSourceAd:AdOffers
     void OfferwallAdCreditedEvent(Dictionary<string, object> dict)
     {
         Debug.Log("IronSource: OfferwallAdCreditedEvent - currentCredits = " + dict["credits"] + ", totalCredits = " + dict["totalCredits"]);
-        _totalCredits = PelneVia.GetDictInt("totalCredits",dict);
+        _totalCredits = SSTools.GetDictInt("totalCredits",dict);
     }
 
     //Invoked when the user requests for the user credits balance but the request fails.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PelneVia;
+using static SSTools;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using SSTools;
+using static SSTools;
 
 /// <summary>
 /// Base for on-screen driving controls; subclasses supply the raw axes through GetInput, this class
@@ -142,14 +142,14 @@ public abstract class PlayerInput : MonoBehaviour {
 	public void OnDrive() {
 		
 		if(_GearboxAction != null) {
-			_GearboxAction(false, 1);
+			_GearboxAction(new object[] {false, 1});
 		}
 	}
 	
 	public void OnReverse() {
 		
 		if(_GearboxAction != null) {
-			_GearboxAction(false, -1);
+			_GearboxAction(new object[] {false, -1});
 		}
 	}
 	
@@ -160,9 +160,9 @@ public abstract class PlayerInput : MonoBehaviour {
 		Tag t = UIButton.current.GetComponent<Tag>();
 		if(t != null && _GearboxAction != null) {
 			if(t.IntValue < 0) {
-				_GearboxAction(true,_drivetrain.firstReverse);
+				_GearboxAction(new object[] {true,_drivetrain.firstReverse});
 			}else{
-				_GearboxAction(true,t.IntValue+_drivetrain.first);
+				_GearboxAction(new object[] {true,t.IntValue+_drivetrain.first});
 			}
 		}
 	}

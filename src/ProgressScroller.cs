@@ -1,5 +1,5 @@
 using UnityEngine;
-using SSTools;
+using static SSTools;
 
 /// <summary>
 /// Counts a label from ValueBegin to ValueEnd in steps with a scale pop, and can also drive a

@@ -1,5 +1,5 @@
 using UnityEngine;
-using SSTools;
+using static SSTools;
 
 /// <summary>
 /// End-of-job screen; the confirmed reward includes any ad money earned while it is open.

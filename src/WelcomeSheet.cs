@@ -337,8 +337,8 @@ public class WelcomeSheet : GTSMenuSheet
 			{
 				// Items are replaced, not merged; the server list is the full set.
 				_local.ClearItems();
-				IList items = r.Dict["items"] as IList;
-				foreach (object o in items)
+				IList itemList = r.Dict["items"] as IList;
+				foreach (object o in itemList)
 				{
 					// Numbers in the parsed reply arrive as long, so they are unboxed as long
 					// before narrowing to int.

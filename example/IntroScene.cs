@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class IntroScene
+{
+	public static void Build()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class LevelLoaderScene
+{
+	public static void Build()
+	{
+	}
+}

@@ -1,0 +1,14 @@
+// Stand-in for AdMob's GoogleMobileAds.Api.AdPosition (library not available here).
+namespace GoogleMobileAds.Api
+{
+    public enum AdPosition
+    {
+        Top,
+        Bottom,
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight,
+        Center
+    }
+}

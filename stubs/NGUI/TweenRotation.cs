@@ -1,0 +1,25 @@
+// Stand-in for NGUI's TweenRotation (library not available here).
+using UnityEngine;
+
+/// <summary>
+/// Turns its object (transform.localRotation) between two sets of Euler angles.
+/// </summary>
+public class TweenRotation : UITweener
+{
+	public Vector3 from;
+	public Vector3 to;
+
+	public Quaternion value
+	{
+		get { return transform.localRotation; }
+		set { transform.localRotation = value; }
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		value = Quaternion.Euler(new Vector3(
+			Mathf.Lerp(from.x, to.x, factor),
+			Mathf.Lerp(from.y, to.y, factor),
+			Mathf.Lerp(from.z, to.z, factor)));
+	}
+}

@@ -1,0 +1,22 @@
+// Stand-in for NGUI's TweenScale (library not available here).
+using UnityEngine;
+
+/// <summary>
+/// Scales its object (transform.localScale).
+/// </summary>
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	public Vector3 value
+	{
+		get { return transform.localScale; }
+		set { transform.localScale = value; }
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		value = from * (1f - factor) + to * factor;
+	}
+}

@@ -1,0 +1,9 @@
+// Stand-in for Google Play Games' GooglePlayGames.BasicApi.DataSource (library not available here).
+namespace GooglePlayGames.BasicApi
+{
+    public enum DataSource
+    {
+        ReadCacheOrNetwork = 1,
+        ReadNetworkOnly = 2
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Google Play Games' GooglePlayGames.BasicApi.SavedGame.SavedGameRequestStatus (library not available here).
+namespace GooglePlayGames.BasicApi.SavedGame
+{
+    public enum SavedGameRequestStatus
+    {
+        Success = 1,
+        TimeoutError = -1,
+        InternalError = -2,
+        AuthenticationError = -3,
+        BadInputError = -4
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity's UnityEngine.SocialPlatforms.ISocialPlatform (engine not available here).
+using System;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface ISocialPlatform
+	{
+		ILocalUser localUser { get; }
+		void Authenticate(ILocalUser user, Action<bool> callback);
+		void ShowAchievementsUI();
+	}
+}
