@@ -326,7 +326,7 @@ public class GTSMenuSheet : MenuSheet
 
     protected virtual string GetActiveIAPItem()
     {
-        return "com.jallerel.cts.12k";
+        return "com.jallerel.gts.12k";
     }
 
     public virtual void OnBuyIAPCompleted(APIResponse r)

@@ -24,7 +24,7 @@ public static class Globals
 
     public static string VERSION = "1.0";
 
-    public static string PRIVACY_URL = "https://www.jallerel.example/privacy";
+    public static string PRIVACY_URL = "https://example.com/privacy";
 
     public static int WorldId = 0;
 

@@ -54,11 +54,11 @@ public class MessageUI : MonoBehaviour
         _okCallback = okCallback;
         _cancelCallback = cancelCallback;
 
+        gameObject.SetActive(true);
+
         Title.text = title;
         Text.text = text;
         OkBtn.GetComponentInChildren<UILabel>().text = okText;
         CancelBtn.gameObject.SetActive(cancel);
-
-        gameObject.SetActive(true);
     }
 }

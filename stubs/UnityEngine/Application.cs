@@ -36,12 +36,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The bundle id, the prefix of the game's product ids.
+		/// The bundle id; no build here has one.
 		/// </summary>
-		public static string identifier
-		{
-			get { return "com.jallerel.gts"; }
-		}
+		public static string identifier = "";
 
 		public static void Quit()
 		{
