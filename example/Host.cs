@@ -79,7 +79,17 @@ public static class Host
 	}
 
 	/// <summary>
-	/// The visible labels with their text, buttons enabled or not, toggles and sliders.
+	/// Whether the object is (in) the item a list is centred on: the one a sheet of items acts on.
+	/// </summary>
+	static bool Centred(GameObject go)
+	{
+		UICenterOnChild centre = NGUITools.FindInParents<UICenterOnChild>(go);
+		return centre != null && centre.centeredObject != null && go.transform.IsChildOf(centre.centeredObject.transform);
+	}
+
+	/// <summary>
+	/// The visible labels with their text (a list's centred item again as "centred"), buttons
+	/// enabled or not, toggles and sliders.
 	/// </summary>
 	public static string Screen()
 	{
@@ -88,8 +98,11 @@ public static class Host
 			if (!go.activeInHierarchy)
 				continue;
 			UILabel label = go.GetComponent<UILabel>();
-			if (label != null && Visible(label) && !string.IsNullOrEmpty(label.text))
+			if (label != null && Visible(label) && !string.IsNullOrEmpty(label.text)) {
 				sb.AppendLine("label  " + go.name + ": " + label.text);
+				if (Centred(go))
+					sb.AppendLine("centred " + go.name + ": " + label.text);
+			}
 			UIButton button = go.GetComponent<UIButton>();
 			if (button != null && Visible(button))
 				sb.AppendLine("button " + go.name + (button.isEnabled ? "" : " (disabled)"));
@@ -142,15 +155,23 @@ public static class Host
 	}
 
 	/// <summary>
-	/// Puts the truck at the named world object, standing in for driving there.
+	/// Puts the truck at the named world object, facing as it faces, standing in for driving
+	/// there. Containers go by their number (Container3).
 	/// </summary>
 	public static bool Drive(string name)
 	{
 		GameObject target = GameObject.Find(name);
+		if (target == null) {
+			foreach (IWTrashContainer c in VisibleOf<IWTrashContainer>()) {
+				if (string.Equals("Container" + c.Number, name, StringComparison.OrdinalIgnoreCase))
+					target = c.gameObject;
+			}
+		}
 		GTSGameManager gm = GameManager.Instance() as GTSGameManager;
 		if (target == null || gm == null || gm.VIM == null)
 			return false;
 		gm.VIM.transform.position = target.transform.position;
+		gm.VIM.transform.rotation = target.transform.rotation;
 		return true;
 	}
 

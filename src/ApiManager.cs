@@ -375,7 +375,7 @@ public class APIManager : MonoBehaviour
 			}
 			
 			if (refund > 0) {
-				dr.Add ("refunds", refund);
+				dr.Add ("refund", refund);
 				Funds += refund;
 			}
 			dr.Add ("funds", Funds);

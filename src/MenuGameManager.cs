@@ -557,6 +557,7 @@ public class MenuGameManager : MonoBehaviour
         {
             _offerTimer = vp_Timer.In(Random.Range(20f, 40f), OnOfferTimer);
             _currentOffer.gameObject.SetActive(false);
+            _currentOffer = null;
             return;
         }
         _offerTimer = vp_Timer.In(Random.Range(15f, 30f), OnOfferTimer);

@@ -289,13 +289,15 @@ public class VehicleInputManager : MonoBehaviour {
 		}
 
 		_input = input;
-		BindInput(_input, gearbox);
 
-		// A connected gamepad drives the truck; GTSGameManager makes it on its own object.
+		// A connected gamepad drives the truck; GTSGameManager makes it on its own object and
+		// switches the on-screen controls off, so only the gamepad is bound then.
 		GameObject gpo = GameObject.Find("__gamepad__");
 		if (gpo != null) {
 			_gamepad = gpo.GetComponent<GamepadPlayerInput>();
 			BindInput(_gamepad, gearbox);
+		} else {
+			BindInput(_input, gearbox);
 		}
 
 		SetCamera(camera);
@@ -342,8 +344,8 @@ public class VehicleInputManager : MonoBehaviour {
 		}
 
 		// A gear set from outside (after loading) shows on the controls too.
-		if (_input.Gear != dt.gear) {
-			_input.SetGear(dt.gear);
+		if (input.Gear != dt.gear) {
+			input.SetGear(dt.gear);
 		}
 
 		if ((_dirLeft || _dirRight) && _blinkTime < Time.time) {
@@ -437,7 +439,7 @@ public class VehicleInputManager : MonoBehaviour {
 		}
 
 		dt.gear = gear;
-		_input.SetGear(gear);
+		(_gamepad != null ? _gamepad : _input).SetGear(gear);
 	}
 
 	/// <summary>

@@ -28,6 +28,7 @@ public static class TestGame
 		ClearStatic(typeof(IAPManager), "_instance");
 		Globals.NextLevelName = null;
 		Globals.BillerReady = false;
+		WelcomeSheet.gbFirstTime = true;
 		PlayGamesPlatform.ResetForTests();
 		Advertisement.ResetForTests();
 		IronSource.ResetForTests();

@@ -1,0 +1,453 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GooglePlayGames;
+using SSToolsNative;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// The menu's jobs (M2, M3, M12 to M21) through the scenes as the start joins them.
+/// </summary>
+[Collection("engine")]
+public class MenuTests
+{
+	static LocalPlayer Local
+	{
+		get { return LocalPlayer.Instance(); }
+	}
+
+	static GameDataProperties Data
+	{
+		get { return GameObject.Find("_GameData_").GetComponent<GameDataProperties>(); }
+	}
+
+	/// <summary>
+	/// A start up to the welcome sheet; keepSave: a later start on the same device.
+	/// </summary>
+	static void Start(bool keepSave = false)
+	{
+		TestGame.Fresh(keepSave);
+		// Static in the game: once per process, as a new process would have it.
+		WelcomeSheet.gbFirstTime = true;
+		TestGame.ToMenu();
+		// The first start greets with a message about device identifiers.
+		Host.Click("OK");
+	}
+
+	/// <summary>
+	/// The requests the game sends to its server while the action runs, as APIManager logs them
+	/// in beta builds.
+	/// </summary>
+	static string Requests(Action action)
+	{
+		TextWriter err = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
+		Globals.Beta = true;
+		try {
+			action();
+		} finally {
+			Globals.Beta = false;
+			Console.SetError(err);
+		}
+		return log.ToString();
+	}
+
+	/// <summary>
+	/// What the game prints (addresses and store pages it opens) while the action runs.
+	/// </summary>
+	static string Printed(Action action)
+	{
+		TextWriter output = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try {
+			action();
+		} finally {
+			Console.SetOut(output);
+		}
+		return printed.ToString();
+	}
+
+	static string Label(string name)
+	{
+		return GameObject.Find(name).GetComponent<UILabel>().text;
+	}
+
+	static bool Shown(string line)
+	{
+		return Host.Screen().Contains(line + Environment.NewLine);
+	}
+
+	/// <summary>
+	/// Whether the notice comes up within 15 s (notices show one after another, 3 s each).
+	/// </summary>
+	static bool Notified(string text)
+	{
+		for (int i = 0; i < 30; i++) {
+			GameObject shown = GameObject.Find("Notification");
+			if (shown != null && shown.GetComponent<UILabel>().text == text)
+				return true;
+			Engine.Run(0.5f);
+		}
+		return false;
+	}
+
+	static CameraPathAnimator Path(string name)
+	{
+		return GameObject.Find(name).GetComponent<CameraPathAnimator>();
+	}
+
+	[Fact]
+	public void M2_AFirstStartRegistersAndIntroducesALaterStartLoadsTheSave()
+	{
+		TestGame.Fresh();
+		WelcomeSheet.gbFirstTime = true;
+		string log = Requests(TestGame.ToMenu);
+		Assert.Contains("/save/", log);
+		Assert.Contains("/introduce/", log);
+		Assert.True(Local.ActiveProfile.Saved);
+		Assert.Equal(0, Local.ActiveProfile.ID);
+		Assert.Equal("token", Local.Token);
+		Assert.Equal(1.185f, Local.FuelPrice, 3);
+		Assert.Equal(200, Local.AdValue);
+		Assert.True(Shown("label  Funds: $500"));
+		Assert.True(Shown("label  FuelLevel: 100%"));
+		Assert.True(Shown("label  Version: " + Globals.VERSION));
+		Assert.True(Shown("label  BonusValue: +0%"));
+		Assert.False(Shown("button Rate"));
+
+		// Five containers on the server by the next start: the save is loaded, not registered
+		// again, and the rate prompt offers five ad values.
+		APIManager.Instance.Containers = 5;
+		Local.Save(Data);
+		TestGame.Fresh(true);
+		WelcomeSheet.gbFirstTime = true;
+		log = Requests(TestGame.ToMenu);
+		Assert.DoesNotContain("/save/", log);
+		Assert.Contains("/introduce/", log);
+		Assert.Equal(5, Local.Containers);
+		Assert.Contains("$1000", Label("RateText"));
+		TestGame.Click("Rate");
+		Assert.True(Local.Rated);
+		Assert.Equal(1500, Local.Funds);
+		Assert.False(Shown("button Rate"));
+	}
+
+	[Fact]
+	public void M3_SheetsFadeAlongTheirCameraPathsAndEscapeGoesBack()
+	{
+		Start();
+		TweenAlpha overlay = GameObject.Find("Overlay").GetComponent<TweenAlpha>();
+		TestGame.Click("Depot", 0.5f);
+		// Half way through the fade out: the welcome sheet still shows under the darkening overlay.
+		Assert.True(overlay.enabled);
+		Assert.True(Shown("button Start"));
+		Engine.Run(2f);
+		Assert.False(Shown("button Start"));
+		Assert.True(Shown("button Buy (disabled)"));
+		Assert.Equal(2f, Path("DepotPath").animationTime, 2);
+
+		// Escape: back along the reversed path.
+		Host.Key(KeyCode.Escape);
+		Engine.Run(2.5f);
+		Assert.Same(MenuGameManager.Instance.WelcomeSheet, MenuGameManager.Instance.SheetManager.ActiveSheet);
+		Assert.Equal(0f, Path("DepotPath").animationTime, 2);
+
+		// Next leads to the garage along its path; Prev returns.
+		TestGame.Click("Next", 2.5f);
+		Assert.Same(MenuGameManager.Instance.GarageSheet, MenuGameManager.Instance.SheetManager.ActiveSheet);
+		Assert.Equal(2f, Path("GaragePath").animationTime, 2);
+		TestGame.Click("Prev", 2.5f);
+		Assert.True(Shown("button Start"));
+
+		// Escape on the welcome sheet leads to the exit sheet.
+		Host.Key(KeyCode.Escape);
+		Engine.Run(1.5f);
+		Assert.True(Shown("label  ExitText: See you soon!"));
+	}
+
+	[Fact]
+	public void ASecondSheetAskedForDuringAFadeIsRefused()
+	{
+		Start();
+		TestGame.Click("Depot", 0.1f);
+		TestGame.Click("Options", 3f);
+		Assert.IsType<DepotSheet>(MenuGameManager.Instance.SheetManager.ActiveSheet);
+	}
+
+	[Fact]
+	public void M12_AFurnaceModIsBoughtShownOnTheDepotAndThePlantBurnsForFunds()
+	{
+		Start();
+		TestGame.Click("Depot", 2.5f);
+		TestGame.Click("Mod542");
+		Assert.Equal("Second Furnace", Label("ModName"));
+		Assert.Equal("$450", Label("ItemPrice"));
+		GameObject depot = GameObject.Find("Depot");
+		Assert.False(SSTools.FindChildTransform("Furnace2", depot.transform, true).gameObject.activeSelf);
+		TestGame.Click("Buy");
+		Assert.True(Local.IsItem(Prefabs.SecondFurnace));
+		Assert.Equal(50, Local.Funds);
+		Assert.True(SSTools.FindChildTransform("Furnace2", depot.transform, true).gameObject.activeSelf);
+		Assert.False(SSTools.FindChildTransform("FurnaceSeparator", depot.transform, true).gameObject.activeSelf);
+		Assert.True(Notified("You bought 'Second Furnace'"));
+
+		// Garbage delivered 100 s ago: two furnaces burn 2 x 1.6 kg a second (320 kg), paid at
+		// (1 + 0.5) x 1.2 a kg; a second more may pass on the clock while the test runs.
+		Dictionary<string, object> plant = new Dictionary<string, object>();
+		plant.Add("Time", SSTools.Seconds() - 100);
+		plant.Add("Amount", 1000.0);
+		ProcessingPlant.Instance.Deserialize(plant);
+		Engine.Run(2.5f);
+		int amount = ProcessingPlant.Instance.Amount;
+		Assert.InRange(amount, 670, 680);
+		Assert.InRange(Local.Funds, 50 + 575, 50 + 595);
+		Assert.Equal(amount.ToString(), Label("DepotAmount"));
+		Assert.Equal("$" + Local.Funds, Label("Funds"));
+		// The grapples work while there is garbage.
+		Assert.True(GameObject.Find("GrappleA").GetComponent<Animator>().GetBool("Operate"));
+	}
+
+	[Fact]
+	public void AFanIsLockedUntilTheFurnaceItDependsOnIsOwned()
+	{
+		Start();
+		APIManager.Instance.Funds = 5000;
+		Local.Funds = 5000;
+		TestGame.Click("Depot", 2.5f);
+		TestGame.Click("Mod546");
+		Assert.True(Shown("button Buy (disabled)"));
+		Assert.Equal("Padlock", GameObject.Find("Mod546").GetComponent<UISprite>().spriteName);
+		TestGame.Click("Mod542");
+		TestGame.Click("Buy");
+		TestGame.Click("Mod546");
+		Assert.True(Shown("button Buy"));
+		Assert.Equal("Fan4", GameObject.Find("Mod546").GetComponent<UISprite>().spriteName);
+	}
+
+	[Fact]
+	public void M13_AnAdGivesFundsAPurchaseEndsUnpaidAndADeliveredOneIsCredited()
+	{
+		Start();
+		TestGame.Click("AddFunds");
+		Assert.True(Shown("label  Label: View ad to receive $200!"));
+		string log = Requests(() => TestGame.Click("WatchAd"));
+		Assert.Contains("/ad/", log);
+		Assert.Equal(700, Local.Funds);
+		Assert.True(Notified("200 added!"));
+
+		// The shop lists the store's products; buying one is declined by the store.
+		TestGame.Click("Shop", 2f);
+		Assert.True(Shown("label  Item: com.jallerel.gts.5k"));
+		TestGame.Click("Buy");
+		Assert.Equal(700, Local.Funds);
+
+		// A purchase whose receipt passed: credited by the server, completed with the store.
+		Local.AddPurchase(IAPManager.Instance.GetProduct("com.jallerel.gts.5k"));
+		log = Requests(() => Engine.Run(0.5f));
+		Assert.Contains("/iap/", log);
+		Assert.Equal(5700, Local.Funds);
+		Assert.Null(Local.GetPurchase());
+		Assert.True(Notified("Thank you!\nPurchase Successful!"));
+	}
+
+	[Fact]
+	public void M14_AnOfferAdGivesFunds()
+	{
+		Start();
+		// A clean truck and an empty plant leave only the funds offer.
+		Data.GetVehicle(Local.VehicleID).Dirt = 1f;
+		Engine.Run(8f);
+		TestGame.Click("OfferFunds");
+		Assert.Contains("$200", Label("OfferText"));
+		string log = Requests(() => TestGame.Click("WatchOffer"));
+		Assert.Contains("/offer/", log);
+		Assert.Equal(700, Local.Funds);
+		Assert.False(Shown("button OfferFunds"));
+	}
+
+	[Fact]
+	public void AnIgnoredOfferMakesWayForTheNext()
+	{
+		Start();
+		Data.GetVehicle(Local.VehicleID).Dirt = 1f;
+		Engine.Run(8f);
+		Assert.True(Shown("button OfferFunds"));
+		// Unanswered, it is hidden within 30 s; the next comes within 40 s more.
+		for (int i = 0; i < 70 && Shown("button OfferFunds"); i++)
+			Engine.Run(0.5f);
+		Assert.False(Shown("button OfferFunds"));
+		bool next = false;
+		for (int i = 0; i < 90 && !next; i++) {
+			Engine.Run(0.5f);
+			next = Shown("button OfferFunds");
+		}
+		Assert.True(next);
+	}
+
+	[Fact]
+	public void M15_FuelIsBoughtWithFundsOrAnAd()
+	{
+		Start();
+		VehicleProperties vp = Data.GetVehicle(Local.VehicleID);
+		float tank = vp.GetTankCapacity();
+		vp.Fuel = tank - 100f;
+		TestGame.Click("Fuel");
+		Assert.Equal("Fill up 100 litres", Label("FuelAmount"));
+		string log = Requests(() => TestGame.Click("PayFuel"));
+		Assert.Contains("/buyfuel/", log);
+		Assert.Equal(500 - 118, Local.Funds);
+		Assert.Equal(tank, vp.Fuel, 2);
+		Assert.Equal("100%", Label("FuelLevel"));
+
+		// The ad gives what the ad value buys: 200 / 1.185 litres.
+		vp.Fuel = 0f;
+		TestGame.Click("Fuel");
+		TestGame.Click("AdFuel");
+		Assert.Equal(500 - 118, Local.Funds);
+		Assert.Equal(Math.Min(tank, 168.776f), vp.Fuel, 2);
+	}
+
+	[Fact]
+	public void FuelBeyondTheFundsIsRefused()
+	{
+		Start();
+		VehicleProperties vp = Data.GetVehicle(Local.VehicleID);
+		vp.Fuel = 0f;
+		APIManager.Instance.Funds = 10;
+		TestGame.Click("Fuel");
+		TestGame.Click("PayFuel");
+		Assert.Equal(0f, vp.Fuel);
+		Assert.True(Notified("Not enough money!"));
+	}
+
+	[Fact]
+	public void M16_OptionsAreSavedOnLeavingAndTheCloudSaveCanBeDeleted()
+	{
+		Start();
+		TestGame.Click("Options", 2f);
+		Assert.True(Host.Slide("Sensitivity", 0.75f));
+		Assert.Equal("150.00%", Label("SensitivityValue"));
+		TestGame.Click("DayNight");
+		Assert.True(Notified("Always day"));
+		TestGame.Click("Rain");
+		Assert.Equal("Clouds_Button", GameObject.Find("Rain").GetComponent<UIButton>().normalSprite);
+		Assert.Contains("OpenURL: " + Globals.PRIVACY_URL, Printed(() => TestGame.Click("Privacy")));
+		TestGame.Click("Prev", 2f);
+
+		Start(true);
+		Assert.Equal(1.5f, Local.SSensitivity);
+		Assert.Equal(1, Local.DayNightType);
+		Assert.Equal(1, Local.RainMode);
+
+		TestGame.Click("Options", 2f);
+		TestGame.Click("DeleteCloud");
+		Assert.Equal("Delete your local and cloud save game?", Label("MessageText"));
+		TestGame.Click("OK", 3f);
+		Assert.False(PlayerPrefs.HasKey("save"));
+		Assert.True(Application.QuitRequested);
+	}
+
+	[Fact]
+	public void M17_TheFirstStartOpensTheControlsThenTheWorldLoads()
+	{
+		Start();
+		string log = Requests(() => TestGame.Click("Start", 2.5f));
+		Assert.Contains("/putsave/", log);
+		Assert.IsType<ControlsSheet>(MenuGameManager.Instance.SheetManager.ActiveSheet);
+		Assert.True(Shown("toggle Automatic [x]"));
+		TestGame.Click("Manual");
+		Assert.Equal(GearboxType.eManual, Local.Gearbox);
+		Assert.Equal("Manual gearbox", Label("GearboxText"));
+		Assert.True(Shown("toggle Automatic [ ]"));
+
+		Host.Click("Play");
+		for (int i = 0; i < 150 && !string.Equals(SceneManager.GetActiveScene().name, "LevelLoader", StringComparison.OrdinalIgnoreCase); i++)
+			Engine.Frame(Host.FrameTime);
+		Assert.Equal("levelloader", SceneManager.GetActiveScene().name.ToLowerInvariant());
+		Assert.Equal("IW_World", Globals.NextLevelName);
+
+		// The choice was saved; with containers, Start goes straight to the world.
+		Start(true);
+		Assert.Equal(GearboxType.eManual, Local.Gearbox);
+		Local.Containers = 1;
+		Host.Click("Start");
+		Assert.Equal("IW_World", Globals.NextLevelName);
+		Assert.IsType<LoadLevelSheet>(MenuGameManager.Instance.SheetManager.ActiveSheet);
+	}
+
+	[Fact]
+	public void M18_InstalledPartnerAppsGiveABonusAndTheOthersTheirStorePage()
+	{
+		TestGame.Fresh();
+		WelcomeSheet.gbFirstTime = true;
+		StaticInterop.SetInstalledApps("com.jallerel.eas");
+		try {
+			TestGame.ToMenu();
+			Assert.Equal(0.05f, Local.Bonus, 3);
+			Assert.Equal("+5%", Label("BonusValue"));
+			TestGame.Click("Bonus", 2.5f);
+			Assert.Equal("+5%", Label("GameEASBonus"));
+			Assert.Equal("install", Label("GameCTSBonus"));
+			Assert.Contains("market://details?id=com.jallerel.cts", Printed(() => TestGame.Click("GameCTS")));
+			Assert.Equal("", Printed(() => TestGame.Click("GameEAS")));
+		} finally {
+			StaticInterop.SetInstalledApps();
+		}
+	}
+
+	[Fact]
+	public void M19_TheExitSheetFadesTheSoundAndQuits()
+	{
+		Start();
+		AudioSource music = MenuGameManager.Instance.GetComponent<AudioSource>();
+		Assert.Equal(Local.MusicVolume, music.volume);
+		TestGame.Click("Exit", 1.5f);
+		Assert.False(Application.QuitRequested);
+		Engine.Run(1f);
+		Assert.Equal(0f, music.volume);
+		Assert.True(Application.QuitRequested);
+	}
+
+	[Fact]
+	public void M20_AchievementsUnlockFromPurchasesAndAreKeptInTheSave()
+	{
+		Start();
+		Achievement twoIsBetter = new Achievement_TwoIsBetter();
+		Assert.False(AchievementManager.Instance.IsAchievementUnlocked(twoIsBetter));
+		TestGame.Click("Depot", 2.5f);
+		TestGame.Click("Mod542");
+		TestGame.Click("Buy");
+		Assert.True(AchievementManager.Instance.IsAchievementUnlocked(twoIsBetter));
+		Assert.True(PlayGamesPlatform.Instance.GetAchievement(twoIsBetter.ID).IsUnlocked);
+
+		Start(true);
+		Assert.True(AchievementManager.Instance.IsAchievementUnlocked(twoIsBetter));
+	}
+
+	[Fact]
+	public void M21_StatsAndTheSaveGoToTheServerAndANewerServerSaveIsFetched()
+	{
+		Start();
+		// A run's stats: sent when the menu is entered again. The offline server gives a new
+		// profile no unique id, without which no stats are sent; a server that does gives one.
+		Local.ActiveProfile.UniqueId = "unique";
+		Local.ActiveProfile.AddStats();
+		string log = Requests(() => TestGame.Load("Menu", 3f));
+		Assert.Contains("/stats/", log);
+		Assert.Null(Local.ActiveProfile.GetNextStats());
+		Assert.True(Local.ServerSaved);
+
+		// The server's save key differs from the one kept: its save is fetched.
+		Local.ActiveProfile.SaveKey = "older";
+		Local.Save(Data);
+		TestGame.Fresh(true);
+		WelcomeSheet.gbFirstTime = true;
+		log = Requests(TestGame.ToMenu);
+		Assert.Contains("/getsave/", log);
+		Assert.Equal("savekey", Local.ActiveProfile.SaveKey);
+	}
+}
