@@ -155,17 +155,21 @@ public static class Host
 	}
 
 	/// <summary>
-	/// Puts the truck at the named world object, facing as it faces, standing in for driving
-	/// there. Containers go by their number (Container3).
+	/// Puts the truck at the named object of the loaded world, facing as it faces, standing in
+	/// for driving there. Containers go by their number (Container3).
 	/// </summary>
 	public static bool Drive(string name)
 	{
-		GameObject target = GameObject.Find(name);
-		if (target == null) {
-			foreach (IWTrashContainer c in VisibleOf<IWTrashContainer>()) {
-				if (string.Equals("Container" + c.Number, name, StringComparison.OrdinalIgnoreCase))
-					target = c.gameObject;
-			}
+		GameObject target = null;
+		IWManager world = IWManager.Instance;
+		foreach (GameObject go in Engine.AllObjects()) {
+			if (target == null && world != null && go.activeInHierarchy && go.transform.IsChildOf(world.transform)
+				&& string.Equals(go.name, name, StringComparison.OrdinalIgnoreCase))
+				target = go;
+		}
+		foreach (IWTrashContainer c in VisibleOf<IWTrashContainer>()) {
+			if (target == null && string.Equals("Container" + c.Number, name, StringComparison.OrdinalIgnoreCase))
+				target = c.gameObject;
 		}
 		GTSGameManager gm = GameManager.Instance() as GTSGameManager;
 		if (target == null || gm == null || gm.VIM == null)

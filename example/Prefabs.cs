@@ -251,6 +251,8 @@ public static class Prefabs
 	{
 		GameObject root = Child(_holder, "Truck");
 		root.SetActive(false);
+		// The world's triggers hear the truck by its collider's tag.
+		root.tag = "IWTrigger";
 
 		VehicleInputManager vim = root.AddComponent<VehicleInputManager>();
 		Drivetrain dt = root.AddComponent<Drivetrain>();

@@ -48,8 +48,6 @@ public static class WorldScene
 		perf.StatsLabel = Ui.Label(ui.transform, "FPS");
 		GTSGameManager gm = gmObj.AddComponent<GTSGameManager>();
 		gm.GameDataPrefab = Prefabs.GameData;
-		// The world's triggers hear the truck by its collider's tag (until the truck prefab has it).
-		Prefabs.Truck.tag = "IWTrigger";
 		gm.MainCamera = camera;
 		gm.LocalTestVehicle = Prefabs.CityTruck;
 		gm.TestGearbox = GearboxType.eAutomatic;

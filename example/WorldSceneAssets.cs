@@ -5,7 +5,7 @@ using UnityEngine;
 /// cell, the fuel-station cell) with their traffic waypoints and ground, the assets the map places
 /// by PrefabID, the route arrow, the minimap's trash icon and the traffic car. Built once per
 /// engine life as active roots under an inactive holder kept through scene loads. A placed asset
-/// keeps its prefab's name, so the player finds it by that name (GarbageDepot with its DepotDoor and DepotBay, FuelStation, TollGate,
+/// keeps its prefab's name, so the player finds it by that name (Depot with its DepotDoor and DepotBay, FuelStation, TollGate,
 /// Ferry, CarWash, StreetLight; containers as Container and their number, see Host.Drive).
 /// Cells are CellSize 100 wide, centred on their place; north is +z, east +x.
 /// </summary>
@@ -179,7 +179,7 @@ public static class WorldSceneAssets
 	/// </summary>
 	static IWAsset BuildDepot()
 	{
-		IWDepot d = Asset<IWDepot>("GarbageDepot", DepotID);
+		IWDepot d = Asset<IWDepot>("Depot", DepotID);
 		GameObject go = d.gameObject;
 
 		GameObject door = Child(go, "Door", new Vector3(0f, 0f, -12f));

@@ -201,9 +201,6 @@ public class GTSGameManager : CarGameManager
 
       _iw.LoadWorld(map);
     }
-    // Clears the flag set at field init, so OnIWCellChanged auto-routes only when something sets
-    // it to true again.
-    _spawnNavigate = false;
   }
 
   protected override void Awake()

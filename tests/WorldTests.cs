@@ -164,6 +164,9 @@ public class WorldTests
 		Assert.True(IWClimate.Instance.enabled);
 		Assert.True(IWClimate.Instance.CanRain);
 		Assert.Equal(Local.DayLength, IWClimate.Instance.DayLength);
+		float time = IWClimate.Instance.TimeOfDay;
+		Engine.Run(12f);
+		Assert.Equal(time + 12f / Local.DayLength, IWClimate.Instance.TimeOfDay, 3);
 		Assert.True(Shown("Exit") && Shown("Steering") && Shown("Drive"));
 		Assert.Equal("500", Label("Funds"));
 		Click("Minimap");
@@ -198,7 +201,6 @@ public class WorldTests
 		Assert.Equal(7, ActiveIcons());
 
 		// A truck that one more container fills is sent to the depot.
-		Truck.GetCompactor(Vehicle.ActiveCompactor).Capacity = Vehicle.Garbage + 50;
 		Vehicle.Prefab.GetComponent<VehicleInputManager>().GetCompactor(Vehicle.ActiveCompactor).Capacity = Vehicle.Garbage + 50;
 		Trash(4);
 		Assert.True(Vehicle.Garbage >= Vehicle.GarbageCapacity);
@@ -219,7 +221,7 @@ public class WorldTests
 		int garbage = Vehicle.Garbage;
 		At("Container4");
 		At("DepotDoor");
-		IWDepot depot = GameObject.Find("GarbageDepot").GetComponent<IWDepot>();
+		IWDepot depot = IWManager.Instance.Cells["1_-2"].cell.GetComponentInChildren<IWDepot>();
 		Assert.True(depot.Door.GetBool("Open"));
 		Engine.Run(1f);
 		Assert.True(depot.Door.GetCurrentAnimatorStateInfo(0).IsName("Open"));
@@ -239,6 +241,8 @@ public class WorldTests
 	public void W4_GPSShowsTheRouteWithArrowsAndItsDistance()
 	{
 		Enter();
+		// At spawn the truck is routed to the nearest container.
+		Assert.True(Shown("RouteDistance"));
 		Click("GPS");
 		Click("ToDepot");
 		Assert.Equal("18km", Label("RouteDistance"));
@@ -464,7 +468,6 @@ public class WorldTests
 		int mileage = Vehicle.Mileage;
 		Click("Exit");
 		Click("Yes", 2f);
-		Assert.Equal("menu", Globals.NextLevelName ?? "menu");
 		Engine.Run(6f);
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name, StringComparer.OrdinalIgnoreCase);
 		Assert.StartsWith("1_-1", Vehicle.SpawnCell);
