@@ -3,15 +3,6 @@ namespace GoogleMobileAds.Api
 {
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-
-        int _width;
-        int _height;
-
-        public AdSize(int width, int height)
-        {
-            _width = width;
-            _height = height;
-        }
+        public static readonly AdSize Banner = new AdSize();
     }
 }

@@ -10,7 +10,6 @@ public class IronSource
 {
     static IronSource _agent;
 
-    string _userId;
     bool _rewardedVideo;
 
     public static IronSource Agent
@@ -25,7 +24,6 @@ public class IronSource
 
     public void setUserId(string userId)
     {
-        _userId = userId;
     }
 
     public void init(string appKey, params string[] adUnits)

@@ -2,14 +2,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Hands the presses and clicks of its object to delegates. The host raises them.
+/// Hands the presses of its object to a delegate. The host raises them.
 /// </summary>
 public class UIEventListener : MonoBehaviour
 {
-	public delegate void VoidDelegate(GameObject go);
 	public delegate void BoolDelegate(GameObject go, bool state);
 
-	public VoidDelegate onClick;
 	public BoolDelegate onPress;
 
 	public static UIEventListener Get(GameObject go)
@@ -27,14 +25,5 @@ public class UIEventListener : MonoBehaviour
 	{
 		if (onPress != null)
 			onPress(gameObject, isPressed);
-	}
-
-	/// <summary>
-	/// Host: the object is clicked.
-	/// </summary>
-	public void Click()
-	{
-		if (onClick != null)
-			onClick(gameObject);
 	}
 }

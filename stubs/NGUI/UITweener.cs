@@ -108,17 +108,6 @@ public abstract class UITweener : MonoBehaviour
 		onFinished.Add(del);
 	}
 
-	public void AddOnFinished(EventDelegate.Callback del)
-	{
-		AddOnFinished(new EventDelegate(del));
-	}
-
-	public void AddOnFinished(EventDelegate del)
-	{
-		if (!onFinished.Contains(del))
-			onFinished.Add(del);
-	}
-
 	public void RemoveOnFinished(EventDelegate del)
 	{
 		if (onFinished != null)

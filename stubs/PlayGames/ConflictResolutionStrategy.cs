@@ -6,10 +6,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
     /// </summary>
     public enum ConflictResolutionStrategy
     {
-        UseLastKnownGood,
-        UseMostRecentlySaved,
-        UseLongestPlaytime,
-        UseOriginal,
-        UseUnmerged
+        UseLongestPlaytime
     }
 }

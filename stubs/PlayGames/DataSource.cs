@@ -3,7 +3,6 @@ namespace GooglePlayGames.BasicApi
 {
     public enum DataSource
     {
-        ReadCacheOrNetwork = 1,
-        ReadNetworkOnly = 2
+        ReadCacheOrNetwork = 1
     }
 }

@@ -7,6 +7,5 @@ namespace GooglePlayGames.BasicApi.SavedGame
         string Filename { get; }
         string Description { get; }
         System.TimeSpan TotalTimePlayed { get; }
-        System.DateTime LastModifiedTimestamp { get; }
     }
 }

@@ -30,18 +30,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
             internal string Description;
             internal System.TimeSpan? PlayedTime;
 
-            public Builder WithUpdatedDescription(string description)
-            {
-                Description = description;
-                return this;
-            }
-
-            public Builder WithUpdatedPlayedTime(System.TimeSpan newPlayedTime)
-            {
-                PlayedTime = newPlayedTime;
-                return this;
-            }
-
             public SavedGameMetadataUpdate Build()
             {
                 return new SavedGameMetadataUpdate(this);

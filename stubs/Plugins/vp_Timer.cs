@@ -39,11 +39,6 @@ public class vp_Timer
 		return t;
 	}
 
-	public bool Active
-	{
-		get { return _active; }
-	}
-
 	public void Cancel()
 	{
 		_active = false;

@@ -2,15 +2,12 @@
 namespace UnityEngine.Purchasing
 {
     /// <summary>
-    /// Keeps the key the game passes; nothing here checks a signature with it.
+    /// Nothing here checks a signature, so the key the game passes is not kept.
     /// </summary>
     internal class GooglePlayConfiguration : IGooglePlayConfiguration
     {
-        string _publicKey;
-
         public void SetPublicKey(string key)
         {
-            _publicKey = key;
         }
     }
 }

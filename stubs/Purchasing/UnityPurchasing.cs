@@ -17,7 +17,6 @@ namespace UnityEngine.Purchasing
             }
 
             StoreController controller = new StoreController(listener, new ProductCollection(products));
-            StoreController.Instance = controller;
             listener.OnInitialized(controller, new StoreExtensions());
         }
     }

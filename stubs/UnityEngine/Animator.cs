@@ -24,7 +24,6 @@ namespace UnityEngine
 		int _nextEvent;
 		Dictionary<string, bool> _bools = new Dictionary<string, bool>();
 		Dictionary<string, float> _floats = new Dictionary<string, float>();
-		List<string> _triggers = new List<string>();
 
 		public Animator()
 		{
@@ -110,29 +109,12 @@ namespace UnityEngine
 			return _floats.TryGetValue(name, out value) ? value : 0f;
 		}
 
-		public void SetTrigger(string name)
-		{
-			if (!_triggers.Contains(name))
-				_triggers.Add(name);
-		}
-
-		public void ResetTrigger(string name)
-		{
-			_triggers.Remove(name);
-		}
-
-		/// <summary>Host conditions: true if the trigger was set, and clears it (a transition uses it up).</summary>
-		public bool ConsumeTrigger(string name)
-		{
-			return _triggers.Remove(name);
-		}
-
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			AnimatorState s = Current;
 			if (s == null)
-				return new AnimatorStateInfo(null, 0f);
-			return new AnimatorStateInfo(s.Name, s.Length > 0f ? _time / s.Length : 1f);
+				return new AnimatorStateInfo(null);
+			return new AnimatorStateInfo(s.Name);
 		}
 
 		/// <summary>The bone of a humanoid rig: the descendant named after it (e.g. "Hips"), or null.</summary>

@@ -131,14 +131,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Sends OnApplicationQuit to every behaviour of the active objects.
-		/// </summary>
-		public static void SendApplicationQuit()
-		{
-			SendToAll("OnApplicationQuit", null);
-		}
-
-		/// <summary>
 		/// Sends a message to every MonoBehaviour of the component's object, enabled or not
 		/// (the physics step sends OnTriggerEnter/Exit so).
 		/// </summary>

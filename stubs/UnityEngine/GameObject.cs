@@ -164,11 +164,6 @@ namespace UnityEngine
 			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
 		/// <summary>
 		/// Calls the method of that name on every MonoBehaviour of the object.
 		/// </summary>
@@ -189,21 +184,6 @@ namespace UnityEngine
 			foreach (GameObject go in Engine.AllObjects())
 			{
 				if (go.activeInHierarchy && MatchesPath(go, parts, rooted))
-					return go;
-			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.AllObjects())
-			{
-				if (go.activeInHierarchy && go._tag == tag)
 					return go;
 			}
 			return null;

@@ -7,7 +7,6 @@ namespace UnityEngine
 	[System.Flags]
 	public enum HideFlags
 	{
-		None = 0,
 		DontSave = 52,
 		HideAndDontSave = 61
 	}

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	/// <summary>
-	/// The host sets keys, buttons, axes and joystick names (SetKey, SetButton, SetAxis,
-	/// SetJoystickNames); they hold until changed. A key or button counts as gone down (or up) in
+	/// The host sets keys, buttons and joystick names (SetKey, SetButton, SetJoystickNames);
+	/// they hold until changed. A key or button counts as gone down (or up) in
 	/// the first frame that starts after the change.
 	/// </summary>
 	public static class Input
@@ -34,11 +34,6 @@ namespace UnityEngine
 				_buttons.Add(name);
 			else
 				_buttons.Remove(name);
-		}
-
-		public static void SetAxis(string name, float value)
-		{
-			_axes[name] = value;
 		}
 
 		public static void SetJoystickNames(params string[] names)

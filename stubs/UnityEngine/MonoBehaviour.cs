@@ -19,20 +19,5 @@ namespace UnityEngine
 		{
 			return Engine.StartCoroutine(this, routine);
 		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Engine.StopCoroutine(routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 }

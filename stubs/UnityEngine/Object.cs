@@ -40,14 +40,6 @@ namespace UnityEngine
 			return (T)Engine.Clone(original, null, false, Vector3.zero, Quaternion.identity);
 		}
 
-		/// <summary>
-		/// The clone keeps the original's local position and rotation, now relative to the parent.
-		/// </summary>
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Engine.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Engine.Clone(original, null, true, position, rotation);

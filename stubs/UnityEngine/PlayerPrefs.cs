@@ -72,42 +72,12 @@ namespace UnityEngine
 			_strings.Remove(key);
 		}
 
-		public static void SetInt(string key, int value)
-		{
-			Load();
-			Remove(key);
-			_ints[key] = value;
-			Save();
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			Load();
-			Remove(key);
-			_floats[key] = value;
-			Save();
-		}
-
 		public static void SetString(string key, string value)
 		{
 			Load();
 			Remove(key);
 			_strings[key] = value;
 			Save();
-		}
-
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			Load();
-			int value;
-			return _ints.TryGetValue(key, out value) ? value : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			Load();
-			float value;
-			return _floats.TryGetValue(key, out value) ? value : defaultValue;
 		}
 
 		public static string GetString(string key, string defaultValue = "")
@@ -127,15 +97,6 @@ namespace UnityEngine
 		{
 			Load();
 			Remove(key);
-			Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Load();
-			_ints.Clear();
-			_floats.Clear();
-			_strings.Clear();
 			Save();
 		}
 	}

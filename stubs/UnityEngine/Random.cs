@@ -6,13 +6,6 @@ namespace UnityEngine
 		static int _seed = System.Environment.TickCount;
 		static System.Random _rng = new System.Random(_seed);
 
-		/// <summary>Setting the seed restarts the sequence, so a host can make runs repeat.</summary>
-		public static int seed
-		{
-			get { return _seed; }
-			set { _seed = value; _rng = new System.Random(value); }
-		}
-
 		/// <summary>0 to 1, both inclusive.</summary>
 		public static float value
 		{

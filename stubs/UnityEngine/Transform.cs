@@ -22,17 +22,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while (t._parent != null)
-					t = t._parent;
-				return t;
-			}
-		}
-
 		public int childCount
 		{
 			get { return _children.Count; }
@@ -74,30 +63,9 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return _localRotation.eulerAngles; }
-			set { _localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }
-		}
-
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
 		}
 
 		/// <summary>
@@ -166,24 +134,6 @@ namespace UnityEngine
 		public void Translate(Vector3 translation)
 		{
 			position = position + TransformDirection(translation);
-		}
-
-		/// <summary>
-		/// Turns by Euler angles about the transform's own axes.
-		/// </summary>
-		public void Rotate(Vector3 eulers)
-		{
-			_localRotation = _localRotation * Quaternion.Euler(eulers);
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			rotation = Quaternion.LookRotation(worldPosition - position);
 		}
 
 		public Vector3 TransformPoint(Vector3 point)

@@ -52,11 +52,6 @@ namespace UnityEngine
 			_done = true;
 		}
 
-		public bool isDone
-		{
-			get { return _done; }
-		}
-
 		/// <summary>Null when the request succeeded.</summary>
 		public string error
 		{

@@ -45,11 +45,6 @@ namespace UnityEngine.SceneManagement
 			Queue(sceneName, LoadSceneMode.Single);
 		}
 
-		public static void LoadScene(string sceneName, LoadSceneMode mode)
-		{
-			Queue(sceneName, mode);
-		}
-
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			return Queue(sceneName, LoadSceneMode.Single);

@@ -4,9 +4,6 @@ namespace UnityEngine.SocialPlatforms
 	public enum UserState
 	{
 		Online,
-		OnlineAndAway,
-		OnlineAndBusy,
-		Offline,
-		Playing
+		Offline
 	}
 }
