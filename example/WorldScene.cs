@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Builds the IW_World scene: the camera, the world (IWManager with the cell and asset prefabs,
-/// the climate, the minimap), the game manager with its driving controls, the overlay, messages
+/// the climate, the minimap, a character), the game manager with its driving controls, the overlay, messages
 /// and notifications, and the HUD (GameMenuHelper) with its dialogs; and the traffic scene the
 /// game manager loads on top of it. The HUD's controls are named for the player: Exit, Help,
 /// Camera, Headlights, Beam, GPS, Minimap, Fuel, Toll, Cruise, Wipers, Trash, Unload, Carwash,
@@ -72,6 +72,28 @@ public static class WorldScene
 		message.OkBtn = Ui.Button(box.transform, "OK", null, "OK");
 		message.CancelBtn = Ui.Button(box.transform, "Cancel", null, "Cancel");
 		mm.Message = message;
+
+		Character();
+	}
+
+	/// <summary>
+	/// A character standing in the world (RagdollHelper): animated, its body parts tagged
+	/// "Skeleton" with rigidbodies that take over when it falls.
+	/// </summary>
+	static void Character()
+	{
+		GameObject go = new GameObject("Character");
+		go.AddComponent<Animator>().AddState("Idle", 1f);
+		go.AddComponent<RagdollHelper>();
+		Bone(Bone(go.transform, "Hips"), "Head");
+	}
+
+	static Transform Bone(Transform parent, string name)
+	{
+		GameObject go = Ui.Child(parent, name);
+		go.tag = "Skeleton";
+		go.AddComponent<Rigidbody>();
+		return go.transform;
 	}
 
 	/// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The driving scene's HUD: GameMenuHelper with its buttons, labels and dialogs. Buttons that
 /// appear only where they apply (Fuel, Toll, Trash, Unload, Carwash, Beam) start hidden, as do
-/// the quit dialog, the dialogs and the network indicator.
+/// the quit dialog, the dialogs (the reward screen too) and the network indicator.
 /// </summary>
 public static class WorldSceneHud
 {
@@ -88,7 +88,29 @@ public static class WorldSceneHud
 		h.AdjustSeat.FwdBck = Ui.Slider(h.AdjustSeat.transform, "SeatFwdBck", h.AdjustSeat.OnSliderFwdBck);
 		Ui.Button(h.AdjustSeat.transform, "Reset", h.AdjustSeat.OnReset, "Reset");
 		Ui.Button(h.AdjustSeat.transform, "Continue", h.AdjustSeat.OnContinue, "Continue");
+
+		// The end-of-job screen: nothing in the scripts shows it yet.
+		h.Reward = Dialog<RewardUI>(hud.transform, "RewardDialog");
+		h.Reward.Reward = Scroller(h.Reward.transform, "RewardValue");
+		h.Reward.Mileage = Scroller(h.Reward.transform, "MileageValue");
+		h.Reward.Fuel = Scroller(h.Reward.transform, "FuelValue");
+		h.Reward.Bonus = Scroller(h.Reward.transform, "BonusValue");
+		h.Reward.ChallengeText = Ui.Label(h.Reward.transform, "ChallengeText", "Challenge:");
+		h.Reward.Challenge = Scroller(h.Reward.transform, "ChallengeValue");
+		h.Reward.AdLbl = Ad(h.Reward.transform, h.Reward.OnBonus);
+		Ui.Button(h.Reward.transform, "OK", h.Reward.OnOk, "OK");
 		return h;
+	}
+
+	/// <summary>
+	/// A counting label (with the scale pop it plays at each step).
+	/// </summary>
+	static ProgressScroller Scroller(Transform parent, string name)
+	{
+		UILabel label = Scaled(Ui.Label(parent, name));
+		ProgressScroller scroller = label.gameObject.AddComponent<ProgressScroller>();
+		scroller.ActiveValue = label;
+		return scroller;
 	}
 
 	static UILabel Scaled(UILabel label)

@@ -711,19 +711,11 @@ public class VehicleInputManager : MonoBehaviour {
 	public void OnPressDone() {
 		if (_press == PressState.Loading) {
 			_press = PressState.Loaded;
-			LoadDone(_container);
+			(GameManager.Instance() as GTSGameManager).OnTrashCompleted(_container);
 		} else if (_press == PressState.Unloading) {
 			_press = PressState.Unloaded;
-			UnloadDone();
+			(GameManager.Instance() as GTSGameManager).OnUnloadDone();
 		}
-	}
-
-	protected virtual void LoadDone(IWTrashContainer container) {
-		(GameManager.Instance() as GTSGameManager).OnTrashCompleted(container);
-	}
-
-	protected virtual void UnloadDone() {
-		(GameManager.Instance() as GTSGameManager).OnUnloadDone();
 	}
 
 	/// <summary>

@@ -37,7 +37,6 @@ public class GarageTests
 	static void ToGarage(bool keepSave = false)
 	{
 		TestGame.Fresh(keepSave);
-		WelcomeSheet.gbFirstTime = true;
 		TestGame.ToMenu();
 		// The first start greets with a message about device identifiers.
 		Host.Click("OK");
@@ -72,7 +71,6 @@ public class GarageTests
 	public void M4_TheGarageShowsTheSelectedVehicleAndItsLCD()
 	{
 		TestGame.Fresh();
-		WelcomeSheet.gbFirstTime = true;
 		TestGame.ToMenu();
 		Host.Click("OK");
 		Vehicle.Containers = 3;

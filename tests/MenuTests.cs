@@ -29,8 +29,6 @@ public class MenuTests
 	static void Start(bool keepSave = false)
 	{
 		TestGame.Fresh(keepSave);
-		// Static in the game: once per process, as a new process would have it.
-		WelcomeSheet.gbFirstTime = true;
 		TestGame.ToMenu();
 		// The first start greets with a message about device identifiers.
 		Host.Click("OK");
@@ -104,7 +102,6 @@ public class MenuTests
 	public void M2_AFirstStartRegistersAndIntroducesALaterStartLoadsTheSave()
 	{
 		TestGame.Fresh();
-		WelcomeSheet.gbFirstTime = true;
 		string log = Requests(TestGame.ToMenu);
 		Assert.Contains("/save/", log);
 		Assert.Contains("/introduce/", log);
@@ -124,7 +121,6 @@ public class MenuTests
 		APIManager.Instance.Containers = 5;
 		Local.Save(Data);
 		TestGame.Fresh(true);
-		WelcomeSheet.gbFirstTime = true;
 		log = Requests(TestGame.ToMenu);
 		Assert.DoesNotContain("/save/", log);
 		Assert.Contains("/introduce/", log);
@@ -383,7 +379,6 @@ public class MenuTests
 	public void M18_InstalledPartnerAppsGiveABonusAndTheOthersTheirStorePage()
 	{
 		TestGame.Fresh();
-		WelcomeSheet.gbFirstTime = true;
 		StaticInterop.SetInstalledApps("com.jallerel.eas");
 		try {
 			TestGame.ToMenu();
@@ -445,7 +440,6 @@ public class MenuTests
 		Local.ActiveProfile.SaveKey = "older";
 		Local.Save(Data);
 		TestGame.Fresh(true);
-		WelcomeSheet.gbFirstTime = true;
 		log = Requests(TestGame.ToMenu);
 		Assert.Contains("/getsave/", log);
 		Assert.Equal("savekey", Local.ActiveProfile.SaveKey);

@@ -1,296 +1,176 @@
-using System.Collections;
+using System;
 using System.Collections.Generic;
-using MiniJSONSS;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The truck's rules: fuel, travel, its saved state, the press, the gear controls.
+/// The truck's rules, on the truck the world spawns: fuel, travel, its saved state and gear, and
+/// the press reporting each load and unload once.
 /// </summary>
 [Collection("engine")]
 public class TruckTests
 {
-	/// <summary>
-	/// A truck whose press reports to the test instead of the game manager.
-	/// </summary>
-	class TestTruck : VehicleInputManager
+	static VehicleProperties Vehicle
 	{
-		public List<IWTrashContainer> Loaded = new List<IWTrashContainer>();
-		public List<bool> LidShutWhenLoaded = new List<bool>();
-		public int Unloads;
+		get { return GameObject.Find("_GameData_").GetComponent<GameDataProperties>().GetVehicle(LocalPlayer.Instance().VehicleID); }
+	}
 
-		protected override void LoadDone(IWTrashContainer container)
-		{
-			Loaded.Add(container);
-			LidShutWhenLoaded.Add(container.ContainerLid.isKinematic);
-		}
+	static GTSGameManager Game
+	{
+		get { return GameManager.Instance() as GTSGameManager; }
+	}
 
-		protected override void UnloadDone()
-		{
-			Unloads++;
-		}
+	static VehicleInputManager Truck
+	{
+		get { return Game.VIM; }
 	}
 
 	/// <summary>
-	/// On-screen controls held at rest.
+	/// From the welcome sheet (keepSave: a later start on the same device), Start and Play until
+	/// the world has faded in with the truck spawned.
 	/// </summary>
-	class TestInput : PlayerInput
+	static void Enter(bool keepSave = false)
 	{
-		public override void GetInput(out float throttleInput, out float brakeInput, out float steerInput, out float handbrakeInput)
-		{
-			throttleInput = 0;
-			brakeInput = 0;
-			steerInput = 0;
-			handbrakeInput = 0;
-		}
-	}
-
-	VehicleProperties _vp;
-
-	public TruckTests()
-	{
-		System.Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", System.IO.Path.GetTempFileName());
-		Engine.Reset();
-
-		GameObject go = new GameObject("Vehicle");
-		_vp = go.AddComponent<VehicleProperties>();
-		_vp.Engine = go.AddComponent<EngineProperties>();
-		_vp.Engine.Tank = 100;
-		_vp.Engine.FuelConsumption = 40;
-		_vp.Engine.Gears = new float[] { -5f, 0f, 6f, 4f, 3f, 2f };
-		_vp.Engine.TorqueCurve = new TorqueCurveData[0];
+		TestGame.Fresh(keepSave);
+		WelcomeSheet.gbFirstTime = true;
+		TestGame.ToMenu();
+		Host.Click("OK");
+		TestGame.Click("Start", 2f);
+		Host.Click("Play");
+		for (int i = 0; i < 40 && !(Game != null && Truck != null && !OverlayManager.Instance.IsPlaying()
+			&& !OverlayManager.Instance.Black.gameObject.activeSelf); i++)
+			Engine.Run(0.5f);
+		Assert.NotNull(Truck);
 	}
 
 	/// <summary>
-	/// The truck prefab as the scene builder makes it: drivetrain and tank, one camera mount, a seat,
-	/// and the press with the states and events of its clips.
+	/// Drives to the world object (Host.Drive) and stops there.
 	/// </summary>
-	static TestTruck BuildTruck(Vector3 spawn)
+	static void At(string name)
 	{
-		GameObject go = new GameObject("Truck");
-		go.SetActive(false);
-		go.transform.position = spawn;
-		Drivetrain dt = go.AddComponent<Drivetrain>();
-		dt.fuelTanks = new FuelTank[] { go.AddComponent<FuelTank>() };
-		TestTruck truck = go.AddComponent<TestTruck>();
-
-		Transform seat = new GameObject("Seat").transform;
-		seat.parent = go.transform;
-		truck.Seat = seat;
-		truck.Cameras = new Transform[] { seat };
-		truck.CameraScript = go.AddComponent<Axles>();
-		truck.MainCameraScript = go.AddComponent<Axles>();
-
-		GameObject press = new GameObject("Press");
-		press.transform.parent = go.transform;
-		Animator a = press.AddComponent<Animator>();
-		a.AddState("Idle", 1f);
-		a.AddState("Load", 3f);
-		a.AddState("Unload", 3f);
-		a.AddTransition("Idle", "Load", x => x.GetBool("Load"));
-		a.AddTransition("Load", "Idle", x => !x.GetBool("Load"));
-		a.AddTransition("Idle", "Unload", x => x.GetBool("Unload"));
-		a.AddTransition("Unload", "Idle", x => !x.GetBool("Unload"));
-		a.AddEvent("Load", 1f, "PressGrabbed");
-		a.AddEvent("Load", 2.5f, "PressDone");
-		a.AddEvent("Unload", 2.5f, "PressDone");
-		press.AddComponent<PressHelper>();
-		truck.Press = a;
-
-		Transform hold = new GameObject("Hold").transform;
-		hold.parent = go.transform;
-		truck.ContainerHold = hold;
-
-		go.SetActive(true);
-		return truck;
+		Assert.True(Host.Drive(name), "no object " + name + "\n" + Host.Screen());
+		Engine.Run(1f);
 	}
 
-	static TestInput BuildInput()
+	/// <summary>
+	/// How many requests for the address the game sends its server while the action runs, as
+	/// APIManager logs them in beta builds.
+	/// </summary>
+	static int Requests(string url, Action action)
 	{
-		return new GameObject("Input").AddComponent<TestInput>();
-	}
-
-	static IWTrashContainer BuildContainer()
-	{
-		GameObject go = new GameObject("Container");
-		go.SetActive(false);
-		IWTrashContainer tc = go.AddComponent<IWTrashContainer>();
-		tc.Container = new GameObject("Bin").transform;
-		tc.Container.parent = go.transform;
-		tc.ContainerLid = tc.Container.gameObject.AddComponent<Rigidbody>();
-		tc.ContainerLid.isKinematic = true;
-		tc.TrashLocation = new GameObject("Place").transform;
-		tc.TrashLocation.parent = go.transform;
-		tc.TrashParent = go.transform;
-		tc.Flys = new GameObject("Flies");
-		Rigidbody bag = new GameObject("Bag").AddComponent<Rigidbody>();
-		bag.gameObject.AddComponent<BoxCollider>();
-		bag.transform.parent = go.transform;
-		bag.isKinematic = true;
-		tc.TrashBags = new Rigidbody[] { bag };
-		go.SetActive(true);
-		return tc;
-	}
-
-	static void Move(VehicleInputManager truck, Vector3 by)
-	{
-		truck.transform.position = truck.transform.position + by;
-		Engine.Frame(1f / 30);
+		TextWriter err = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
+		Globals.Beta = true;
+		try {
+			action();
+		} finally {
+			Globals.Beta = false;
+			Console.SetError(err);
+		}
+		return log.ToString().Split(new string[] { "APIManagerLocal: " + url + "," }, StringSplitOptions.None).Length - 1;
 	}
 
 	[Fact]
-	public void AddFuelStopsAtTheTankAndConsumptionIsCounted()
+	public void AddFuelStopsAtTheTankAndDrivingBurnsWhatItCounts()
 	{
-		_vp.Fuel = 90;
-		TestTruck truck = BuildTruck(Vector3.zero);
-		truck.Initialize(_vp, BuildInput(), 0, 2);
-		Engine.Frame(1f / 30);
-		Assert.Equal(90f, truck.GetFuelLevel());
+		Enter();
+		FuelTank tank = Truck.Drivetrain.fuelTanks[0];
+		Truck.AddFuel(tank.tankCapacity);
+		Assert.Equal(tank.tankCapacity, Truck.GetFuelLevel());
+		Assert.Equal(0f, Truck.GetFuelConsumed());
 
-		truck.AddFuel(50);
-		Assert.Equal(100f, truck.GetFuelLevel());
-		Assert.Equal(0f, truck.GetFuelConsumed());
-
-		// 40 l per 100 km: 1 km burns 0.4 l.
-		Move(truck, new Vector3(0, 0, 1000));
-		Assert.Equal(0.4f, truck.GetFuelConsumed(), 3);
-		Assert.Equal(99.6f, truck.GetFuelLevel(), 3);
-
-		truck.AddFuel(20);
-		Assert.Equal(100f, truck.GetFuelLevel());
-		Assert.Equal(0.4f, truck.GetFuelConsumed(), 3);
-
-		// The tank runs dry and stays at zero.
-		Move(truck, new Vector3(0, 0, 1000000));
-		Assert.Equal(0f, truck.GetFuelLevel());
-		Assert.Equal(100.4f, truck.GetFuelConsumed(), 3);
+		// Litres per 100 km.
+		Vector3 from = Truck.transform.position;
+		At("Container4");
+		float burnt = (Truck.transform.position - from).magnitude * Vehicle.Engine.FuelConsumption / 100000f;
+		Assert.True(burnt > 0.01f);
+		Assert.Equal(burnt, Truck.GetFuelConsumed(), 3);
+		Assert.Equal(tank.tankCapacity - burnt, Truck.GetFuelLevel(), 3);
+		Truck.AddFuel(20);
+		Assert.Equal(tank.tankCapacity, Truck.GetFuelLevel());
+		Assert.Equal(burnt, Truck.GetFuelConsumed(), 3);
 	}
 
 	[Fact]
-	public void TravelCountsButWorldShiftAndResetDoNot()
+	public void TravelCountsButAWorldShiftAndAResetDoNot()
 	{
-		TestTruck truck = BuildTruck(new Vector3(10, 0, 10));
-		truck.Initialize(_vp, BuildInput(), 0, 2);
-		Engine.Frame(1f / 30);
+		Enter();
+		At("Container3");
+		Vector3 from = Truck.transform.position;
+		int travel = Truck.TravelDistance;
+		At("CarWash");
+		float d = (Truck.transform.position - from).magnitude;
+		Assert.InRange(Truck.TravelDistance - travel, d - 1, d + 1);
 
-		Move(truck, new Vector3(0, 0, 100));
-		Assert.Equal(100, truck.TravelDistance);
-		Assert.True(truck.Velocity > 0);
+		// The car wash recentres the world on the truck's cell: the truck moves with it.
+		travel = Truck.TravelDistance;
+		float used = Truck.GetFuelConsumed();
+		from = Truck.transform.position;
+		Transform cell = IWPlayer.Instance.Cell.transform;
+		Vector3 shift = cell.position;
+		TestGame.Click("Carwash", 2f);
+		shift = cell.position - shift;
+		Assert.True(shift.magnitude > 1);
+		Assert.True((Truck.transform.position - from - shift).magnitude < 0.01f);
+		Assert.Equal(travel, Truck.TravelDistance);
+		Assert.Equal(used, Truck.GetFuelConsumed());
 
-		Vector3 shift = new Vector3(-600, 0, 600);
-		truck.transform.position = truck.transform.position + shift;
-		truck.ResetDistancePosition();
-		truck.OnMapShift(shift);
-		Engine.Frame(1f / 30);
-		Assert.Equal(100, truck.TravelDistance);
-
-		truck.transform.position = truck.transform.position + shift;
-		truck.OnMapShift(shift);
-		Engine.Frame(1f / 30);
-		Assert.Equal(100, truck.TravelDistance);
-
-		truck.transform.position = new Vector3(0, 0, -5000);
-		truck.ResetDistancePosition();
-		Engine.Frame(1f / 30);
-		Assert.Equal(100, truck.TravelDistance);
-
-		Move(truck, new Vector3(30, 0, 40));
-		Assert.Equal(150, truck.TravelDistance);
+		Truck.transform.position = Truck.transform.position + new Vector3(30, 0, 40);
+		Truck.ResetDistancePosition();
+		Engine.Run(0.5f);
+		Assert.Equal(travel, Truck.TravelDistance);
 	}
 
 	[Fact]
-	public void SavedStateGivesBackPoseAndGear()
+	public void TheGearButtonsReachTheDrivetrainAndAnotherStartResumesInPoseAndGear()
 	{
-		TestTruck truck = BuildTruck(Vector3.zero);
-		TestInput input = BuildInput();
-		truck.Initialize(_vp, input, 0, 1);
-		Engine.Frame(1f / 30);
-		truck.transform.position = new Vector3(12.5f, 2f, -30f);
-		truck.transform.rotation = Quaternion.Euler(0, 90, 0);
-		input.OnReverse();
-		Assert.Equal(truck.Drivetrain.firstReverse, truck.Drivetrain.gear);
-
-		// Through the save, as JSON.
-		IDictionary state = Json.Deserialize(Json.Serialize(truck.SerializeState())) as IDictionary;
-
-		TestTruck restored = BuildTruck(new Vector3(500, 0, 500));
-		restored.DeserializeState(state);
-		restored.Initialize(_vp, BuildInput(), 0, 1);
-		Assert.Equal(12.5f, restored.transform.position.x, 3);
-		Assert.Equal(2f, restored.transform.position.y, 3);
-		Assert.Equal(-30f, restored.transform.position.z, 3);
-		Assert.Equal(90f, restored.transform.eulerAngles.y, 1);
-		Assert.Equal(restored.Drivetrain.firstReverse, restored.Drivetrain.gear);
-
-		// An empty state leaves the truck at the spawn point, in first.
-		TestTruck fresh = BuildTruck(new Vector3(500, 0, 500));
-		fresh.DeserializeState(new Dictionary<string, object>());
-		fresh.Initialize(_vp, BuildInput(), 0, 1);
-		Assert.Equal(new Vector3(500, 0, 500), fresh.transform.position);
-		Assert.Equal(fresh.Drivetrain.first, fresh.Drivetrain.gear);
-	}
-
-	[Fact]
-	public void PressEventsEndInOneTrashCompletedAndUnloadInOneUnloadDone()
-	{
-		TestTruck truck = BuildTruck(Vector3.zero);
-		truck.Initialize(_vp, BuildInput(), 0, 2);
-		IWTrashContainer tc = BuildContainer();
-		Engine.Frame(1f / 30);
-
-		truck.enabled = false;
-		truck.AttachContainer(tc);
-		truck.StartLoad();
-		Engine.Run(2f);
-		Assert.Empty(truck.Loaded);
-		Engine.Run(3f);
-		Assert.Equal(new IWTrashContainer[] { tc }, truck.Loaded);
-		// The press grabbed (lid open) before it was done.
-		Assert.Equal(new bool[] { false }, truck.LidShutWhenLoaded);
-		// A repeated event does not report the container again.
-		truck.OnPressDone();
-		Assert.Single(truck.Loaded);
-
-		truck.enabled = true;
-		tc.ResetContainer();
-		truck.OnCompactorEndTransition();
-		Engine.Run(2f);
-		Assert.Single(truck.Loaded);
-		Assert.True(truck.Press.GetCurrentAnimatorStateInfo(0).IsName("Idle"));
-
-		truck.enabled = false;
-		truck.StartUnload();
-		Engine.Run(5f);
-		Assert.Equal(1, truck.Unloads);
-		truck.enabled = true;
-		truck.OnUnloadEndTransition();
-		Engine.Run(2f);
-		Assert.Equal(1, truck.Unloads);
-		Assert.Single(truck.Loaded);
-	}
-
-	[Fact]
-	public void GearButtonReachesTheDrivetrain()
-	{
-		TestTruck truck = BuildTruck(Vector3.zero);
-		TestInput input = BuildInput();
-		truck.Initialize(_vp, input, 0, 2);
-		Engine.Frame(1f / 30);
-		Drivetrain dt = truck.Drivetrain;
-		Assert.Equal(dt.first, dt.gear);
-
-		GameObject go = new GameObject("Gear3");
-		UIButton button = go.AddComponent<UIButton>();
-		go.AddComponent<Tag>().IntValue = 2;
-		button.onClick.Add(new EventDelegate(input.OnGear));
-		button.Click();
-		Assert.Equal(dt.first + 2, dt.gear);
-
-		go.GetComponent<Tag>().IntValue = -1;
-		button.Click();
+		Enter();
+		At("Container5");
+		Drivetrain dt = Truck.Drivetrain;
+		TestGame.Click("Reverse");
 		Assert.Equal(dt.firstReverse, dt.gear);
+		Vector3 offset = Truck.transform.position - IWPlayer.Instance.Cell.transform.position;
+		float heading = Truck.transform.eulerAngles.y;
+		TestGame.Click("Exit");
+		TestGame.Click("Yes", 8f);
 
-		input.OnDrive();
+		Enter(true);
+		dt = Truck.Drivetrain;
+		Assert.Equal(dt.firstReverse, dt.gear);
+		Vector3 back = Truck.transform.position - IWPlayer.Instance.Cell.transform.position;
+		Assert.True((back - offset).magnitude < 0.01f, back + " " + offset);
+		Assert.Equal(heading, Truck.transform.eulerAngles.y, 1);
+		TestGame.Click("Drive");
 		Assert.Equal(dt.first, dt.gear);
+	}
+
+	[Fact]
+	public void ThePressReportsTheContainerOnceAndTheUnloadOnce()
+	{
+		Enter();
+		int total = LocalPlayer.Instance().Containers;
+		At("Container3");
+		Assert.Equal(1, Requests("/container/", delegate() { TestGame.Click("Trash", 8f); }));
+		Assert.Equal(1, Vehicle.Containers);
+		Assert.Equal(total + 1, LocalPlayer.Instance().Containers);
+		int garbage = Vehicle.Garbage;
+		Assert.InRange(garbage, 200, 600);
+		// Only the container at the press waits for its refill.
+		Dictionary<int, ContainerState> states = (Dictionary<int, ContainerState>)typeof(GTSGameManager)
+			.GetField("_containers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game);
+		foreach (KeyValuePair<int, ContainerState> s in states)
+			Assert.Equal(s.Key == 3, s.Value.RefillTime > 0);
+
+		At("Container4");
+		At("DepotDoor");
+		At("DepotBay");
+		int plant = ProcessingPlant.Instance.Amount;
+		Assert.Equal(1, Requests("/unload/", delegate() { TestGame.Click("Unload", 8f); }));
+		Assert.Equal(0, Vehicle.Garbage);
+		Assert.InRange(ProcessingPlant.Instance.Amount - plant, garbage - 20, garbage);
+		Assert.Equal(1, Vehicle.Containers);
 	}
 }

@@ -47,7 +47,6 @@ public class WorldTests
 	static void ToMenu(bool keepSave)
 	{
 		TestGame.Fresh(keepSave);
-		WelcomeSheet.gbFirstTime = true;
 		TestGame.ToMenu();
 		Host.Click("OK");
 	}
