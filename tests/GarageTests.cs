@@ -8,21 +8,6 @@ using Xunit;
 [Collection("engine")]
 public class GarageTests
 {
-	static LocalPlayer Local
-	{
-		get { return LocalPlayer.Instance(); }
-	}
-
-	static GameDataProperties Data
-	{
-		get { return GameObject.Find("_GameData_").GetComponent<GameDataProperties>(); }
-	}
-
-	static VehicleProperties Vehicle
-	{
-		get { return Data.GetVehicle(Local.VehicleID); }
-	}
-
 	/// <summary>
 	/// The truck standing in the garage.
 	/// </summary>
@@ -36,17 +21,8 @@ public class GarageTests
 	/// </summary>
 	static void ToGarage(bool keepSave = false)
 	{
-		TestGame.Fresh(keepSave);
-		TestGame.ToMenu();
-		// The first start greets with a message about device identifiers.
-		Host.Click("OK");
+		TestGame.Start(keepSave);
 		TestGame.Click("Garage", 3f);
-	}
-
-	static string Label(string name)
-	{
-		GameObject go = GameObject.Find(name);
-		return go != null ? go.GetComponent<UILabel>().text : null;
 	}
 
 	static bool Enabled(string button)
@@ -64,28 +40,26 @@ public class GarageTests
 
 	static string Notification()
 	{
-		return Label("Notification");
+		return TestGame.Label("Notification");
 	}
 
 	[Fact]
 	public void M4_TheGarageShowsTheSelectedVehicleAndItsLCD()
 	{
-		TestGame.Fresh();
-		TestGame.ToMenu();
-		Host.Click("OK");
-		Vehicle.Containers = 3;
-		Vehicle.Mileage = 12345;
+		TestGame.Start();
+		TestGame.Vehicle.Containers = 3;
+		TestGame.Vehicle.Mileage = 12345;
 		TestGame.Click("Garage", 3f);
 
 		VehicleInputManager truck = Shown;
 		Assert.False(truck.enabled);
 		Assert.False(truck.ExteriorObjects[0].activeSelf);
-		Assert.Equal("City Truck", Label("VehicleName"));
-		Assert.Equal("427HP @ 2000RPM", Label("Power"));
-		Assert.Equal("1600Nm @ 1500RPM", Label("Torque"));
-		Assert.Equal("5 gears", Label("Gears"));
-		Assert.Equal("3 containers", Label("Containers"));
-		Assert.Equal("12 km", Label("Mileage"));
+		Assert.Equal("City Truck", TestGame.Label("VehicleName"));
+		Assert.Equal("427HP @ 2000RPM", TestGame.Label("Power"));
+		Assert.Equal("1600Nm @ 1500RPM", TestGame.Label("Torque"));
+		Assert.Equal("5 gears", TestGame.Label("Gears"));
+		Assert.Equal("3 containers", TestGame.Label("Containers"));
+		Assert.Equal("12 km", TestGame.Label("Mileage"));
 	}
 
 	[Fact]
@@ -98,26 +72,26 @@ public class GarageTests
 
 		// Browsing spawns each vehicle and shows it on the LCD.
 		TestGame.Click("Right");
-		Assert.Equal("Heavy Truck", Label("VehicleName"));
-		Assert.Equal("$400", Label("Price"));
+		Assert.Equal("Heavy Truck", TestGame.Label("VehicleName"));
+		Assert.Equal("$400", TestGame.Label("Price"));
 		TestGame.Click("Buy");
 		Assert.Equal("You bought 'Heavy Truck'", Notification());
-		Assert.Equal("$100", Label("Funds"));
-		Assert.Equal(Prefabs.HeavyTruck, Local.VehicleID);
+		Assert.Equal("$100", TestGame.Label("Funds"));
+		Assert.Equal(Prefabs.HeavyTruck, TestGame.Local.VehicleID);
 		Assert.Equal(100, APIManager.Instance.Funds);
 		Assert.Equal("Owned", BuyCaption());
 
 		// The first reason that holds is given: containers, then money, then the store.
 		TestGame.Click("Right");
-		Assert.Equal("5 containers, $20000", Label("LockReason"));
+		Assert.Equal("5 containers, $20000", TestGame.Label("LockReason"));
 		Assert.False(Enabled("Buy"));
-		Local.Containers = 5;
+		TestGame.Local.Containers = 5;
 		TestGame.Click("Left");
 		TestGame.Click("Right");
-		Assert.Equal("$19900 needed", Label("LockReason"));
+		Assert.Equal("$19900 needed", TestGame.Label("LockReason"));
 		TestGame.Click("Right");
 		Assert.NotNull(GameObject.Find("BuyIAP"));
-		Assert.Equal(IAPManager.Instance.GetProduct(Prefabs.GoldTruckIAP).metadata.localizedDescription, Label("LockReason"));
+		Assert.Equal(IAPManager.Instance.GetProduct(Prefabs.GoldTruckIAP).metadata.localizedDescription, TestGame.Label("LockReason"));
 		Assert.False(Enabled("Buy"));
 
 		// An owned vehicle's button is disabled, so no player can sell; were it pressed, the
@@ -128,7 +102,7 @@ public class GarageTests
 		((VehiclesSheet)MenuGameManager.Instance.SheetManager.ActiveSheet).OnBuySellButton();
 		Engine.Run(0.5f);
 		Assert.Equal("Transaction failed, please try again later!", Notification());
-		Assert.True(Data.GetVehicle(Prefabs.HeavyTruck).Owned);
+		Assert.True(TestGame.Data.GetVehicle(Prefabs.HeavyTruck).Owned);
 	}
 
 	[Fact]
@@ -137,29 +111,29 @@ public class GarageTests
 		ToGarage();
 		TestGame.Click("Upgrades", 2f);
 		TestGame.Click("Upgrade2");
-		Assert.Equal("Turbo", Label("UpgradeName"));
-		Assert.Equal("Requires 'ECU Chip'", Label("LockReason"));
+		Assert.Equal("Turbo", TestGame.Label("UpgradeName"));
+		Assert.Equal("Requires 'ECU Chip'", TestGame.Label("LockReason"));
 		Assert.False(Enabled("Buy"));
 
 		TestGame.Click("Upgrade1");
 		TestGame.Click("Buy");
 		Assert.Equal("You bought 'ECU Chip'", Notification());
-		Assert.Equal("$200", Label("Funds"));
+		Assert.Equal("$200", TestGame.Label("Funds"));
 		Assert.Equal("Disable", BuyCaption());
-		UpgradeProperties ecu = Vehicle.Upgrades[0];
-		Assert.True(Vehicle.IsUpgradeEnabled(ecu));
+		UpgradeProperties ecu = TestGame.Vehicle.Upgrades[0];
+		Assert.True(TestGame.Vehicle.IsUpgradeEnabled(ecu));
 
 		// Switching it off and on is the player's own: no money changes hands.
 		TestGame.Click("Buy");
 		Assert.Equal("Enable", BuyCaption());
-		Assert.False(Vehicle.IsUpgradeEnabled(ecu));
+		Assert.False(TestGame.Vehicle.IsUpgradeEnabled(ecu));
 		Assert.Equal(200, APIManager.Instance.Funds);
 		TestGame.Click("Buy");
-		Assert.True(Vehicle.IsUpgradeEnabled(ecu));
+		Assert.True(TestGame.Vehicle.IsUpgradeEnabled(ecu));
 
 		// The dependency is met; now the money is short.
 		TestGame.Click("Upgrade2");
-		Assert.Equal("$1300 needed", Label("LockReason"));
+		Assert.Equal("$1300 needed", TestGame.Label("LockReason"));
 	}
 
 	[Fact]
@@ -169,13 +143,13 @@ public class GarageTests
 		TestGame.Click("Upgrades", 2f);
 		TestGame.Click("Buy");
 		TestGame.Click("Prev", 2.5f);
-		Assert.Equal("470HP @ 2000RPM", Label("Power"));
-		Assert.Equal("1750Nm @ 1500RPM", Label("Torque"));
+		Assert.Equal("470HP @ 2000RPM", TestGame.Label("Power"));
+		Assert.Equal("1750Nm @ 1500RPM", TestGame.Label("Torque"));
 
 		TestGame.Click("Upgrades", 2f);
 		TestGame.Click("Buy");
 		TestGame.Click("Prev", 2.5f);
-		Assert.Equal("427HP @ 2000RPM", Label("Power"));
+		Assert.Equal("427HP @ 2000RPM", TestGame.Label("Power"));
 	}
 
 	[Fact]
@@ -185,17 +159,17 @@ public class GarageTests
 		TestGame.Click("Wheels", 2f);
 		Assert.Equal("Owned", BuyCaption());
 		TestGame.Click("Right");
-		Assert.Equal("$400", Label("Price"));
+		Assert.Equal("$400", TestGame.Label("Price"));
 		// Browsing shows the wheel on the truck before it is bought.
 		Assert.True(Shown.Wheels[1].activeSelf);
 		Assert.False(Shown.Wheels[0].activeSelf);
 		TestGame.Click("Buy");
 		Assert.Equal("You bought 'Chrome'", Notification());
-		Assert.Equal(Vehicle.Wheels[1].ID, Vehicle.ActiveWheel);
+		Assert.Equal(TestGame.Vehicle.Wheels[1].ID, TestGame.Vehicle.ActiveWheel);
 
 		// The dearer one is locked by money.
 		TestGame.Click("Right");
-		Assert.Equal("$1100 needed", Label("LockReason"));
+		Assert.Equal("$1100 needed", TestGame.Label("LockReason"));
 		Assert.False(Enabled("Buy"));
 
 		// Back in the garage the truck wears the wheel it owns.
@@ -210,17 +184,17 @@ public class GarageTests
 		ToGarage();
 		TestGame.Click("Paints", 2f);
 		TestGame.Click("Right");
-		Assert.Equal("$300", Label("Price"));
+		Assert.Equal("$300", TestGame.Label("Price"));
 		Assert.Equal("Buy", BuyCaption());
 		TestGame.Click("Buy");
 		Assert.Equal("You bought 'Red'", Notification());
 		Assert.Equal("Owned", BuyCaption());
-		Assert.Equal(Vehicle.Paints[1].ID, Vehicle.ActivePaint);
+		Assert.Equal(TestGame.Vehicle.Paints[1].ID, TestGame.Vehicle.ActivePaint);
 		Assert.Equal(Color.red, Shown.Body.color);
 
 		// Browsing back to an owned paint fits it again.
 		TestGame.Click("Left");
-		Assert.Equal(0, Vehicle.ActivePaint);
+		Assert.Equal(0, TestGame.Vehicle.ActivePaint);
 		Assert.Equal(Color.white, Shown.Body.color);
 	}
 
@@ -228,49 +202,49 @@ public class GarageTests
 	public void M9_HydraulicsAreBoughtAndRaiseTheCapacity()
 	{
 		ToGarage();
-		int before = Vehicle.GarbageCapacity;
+		int before = TestGame.Vehicle.GarbageCapacity;
 		TestGame.Click("Hydraulics", 2f);
-		Assert.Equal("Standard", Label("HydraulicName"));
+		Assert.Equal("Standard", TestGame.Label("HydraulicName"));
 		Assert.Equal("Owned", BuyCaption());
 		TestGame.Click("Hydraulic2");
-		Assert.Equal("+10% capacity", Label("HydraulicEffect"));
+		Assert.Equal("+10% capacity", TestGame.Label("HydraulicEffect"));
 		TestGame.Click("Buy");
 		Assert.Equal("You bought 'Heavy Duty'", Notification());
 		Assert.Equal("Owned", BuyCaption());
-		Assert.Equal(Mathf.RoundToInt(before * 1.1f), Vehicle.GarbageCapacity);
+		Assert.Equal(Mathf.RoundToInt(before * 1.1f), TestGame.Vehicle.GarbageCapacity);
 
 		TestGame.Click("Hydraulic3");
-		Assert.Equal("Requires: Heavy Duty", Label("HydraulicRequires"));
-		Assert.Equal("$1400 needed", Label("LockReason"));
+		Assert.Equal("Requires: Heavy Duty", TestGame.Label("HydraulicRequires"));
+		Assert.Equal("$1400 needed", TestGame.Label("LockReason"));
 	}
 
 	[Fact]
 	public void M10_ChangingTheCompactorWithGarbageWarnsAndYesEmptiesTheTruck()
 	{
 		ToGarage();
-		Vehicle.Garbage = 800;
+		TestGame.Vehicle.Garbage = 800;
 		TestGame.Click("Compactors", 2f);
-		Assert.Equal("Rear Loader", Label("CompactorName"));
+		Assert.Equal("Rear Loader", TestGame.Label("CompactorName"));
 		TestGame.Click("Compactor2");
-		Assert.Equal("3500 capacity", Label("CompactorCapacity"));
+		Assert.Equal("3500 capacity", TestGame.Label("CompactorCapacity"));
 		TestGame.Click("Buy");
 		Assert.Equal("You bought 'Side Loader'", Notification());
-		Assert.Equal(Prefabs.SideLoader, Vehicle.ActiveCompactor);
+		Assert.Equal(Prefabs.SideLoader, TestGame.Vehicle.ActiveCompactor);
 
 		// Cancel keeps the garbage and the old compactor.
 		TestGame.Click("Prev", 1f);
-		Assert.Equal("You will lose your collected garbage when you change compactor!\nDo you want to continue?", Label("MessageText"));
+		Assert.Equal("You will lose your collected garbage when you change compactor!\nDo you want to continue?", TestGame.Label("MessageText"));
 		TestGame.Click("Cancel", 1f);
-		Assert.Equal(Prefabs.RearLoader, Vehicle.ActiveCompactor);
-		Assert.Equal(800, Vehicle.Garbage);
+		Assert.Equal(Prefabs.RearLoader, TestGame.Vehicle.ActiveCompactor);
+		Assert.Equal(800, TestGame.Vehicle.Garbage);
 		Assert.IsType<CompactorsSheet>(MenuGameManager.Instance.SheetManager.ActiveSheet);
 
 		TestGame.Click("Compactor2");
 		TestGame.Click("Prev", 1f);
 		Assert.Equal("Yes", GameObject.Find("OK").GetComponentInChildren<UILabel>().text);
 		TestGame.Click("OK", 2.5f);
-		Assert.Equal(0, Vehicle.Garbage);
-		Assert.Equal(Prefabs.SideLoader, Vehicle.ActiveCompactor);
+		Assert.Equal(0, TestGame.Vehicle.Garbage);
+		Assert.Equal(Prefabs.SideLoader, TestGame.Vehicle.ActiveCompactor);
 		Assert.IsType<GarageSheet>(MenuGameManager.Instance.SheetManager.ActiveSheet);
 		Assert.True(Shown.GetCompactor(Prefabs.SideLoader).gameObject.activeSelf);
 	}
@@ -284,14 +258,14 @@ public class GarageTests
 		TestGame.Click("Buy");
 		TestGame.Click("Prev", 2.5f);
 		Assert.IsType<GarageSheet>(MenuGameManager.Instance.SheetManager.ActiveSheet);
-		Assert.Null(Label("MessageText"));
+		Assert.Null(TestGame.Label("MessageText"));
 	}
 
 	[Fact]
 	public void M11_AccessoriesOfEachTypeAreBrowsedBoughtAndFitted()
 	{
 		ToGarage();
-		Local.Funds = APIManager.Instance.Funds = 1000;
+		TestGame.Local.Funds = APIManager.Instance.Funds = 1000;
 		TestGame.Click("Accessories", 2f);
 		int[] ids = { Prefabs.SportSeat, Prefabs.RubberMat, Prefabs.WoodConsole };
 		string[] names = { "Sport Seat", "Rubber Mat", "Wood Console" };
@@ -304,10 +278,10 @@ public class GarageTests
 			Assert.True(GameObject.Find(names[i]) != null);
 			TestGame.Click("Buy");
 			Assert.Equal("You bought '" + names[i] + "'", Notification());
-			Assert.Equal(ids[i], Vehicle.GetAccessory(types[i]));
+			Assert.Equal(ids[i], TestGame.Vehicle.GetAccessory(types[i]));
 			TestGame.Click("Prev", 2.5f);
 		}
-		Assert.Equal(400, Local.Funds);
+		Assert.Equal(400, TestGame.Local.Funds);
 		foreach (AccessoryProperties ap in Shown.Accessories)
 			Assert.Equal(ap.ID != 0, ap.gameObject.activeSelf);
 	}
@@ -323,9 +297,9 @@ public class GarageTests
 		TestGame.Click("Prev", 3f);
 
 		ToGarage(true);
-		Assert.Equal("$100", Label("Funds"));
-		Assert.True(Vehicle.Wheels[1].Owned);
-		Assert.Equal(Vehicle.Wheels[1].ID, Vehicle.ActiveWheel);
+		Assert.Equal("$100", TestGame.Label("Funds"));
+		Assert.True(TestGame.Vehicle.Wheels[1].Owned);
+		Assert.Equal(TestGame.Vehicle.Wheels[1].ID, TestGame.Vehicle.ActiveWheel);
 		Assert.True(Shown.Wheels[1].activeSelf);
 	}
 
@@ -336,9 +310,9 @@ public class GarageTests
 		TestGame.Click("Wheels", 2f);
 		TestGame.Click("Right");
 		TestGame.Click("Right");
-		Assert.Equal("$700 needed", Label("LockReason"));
+		Assert.Equal("$700 needed", TestGame.Label("LockReason"));
 		Assert.False(Host.Click("Buy"));
-		Assert.False(Vehicle.Wheels[2].Owned);
+		Assert.False(TestGame.Vehicle.Wheels[2].Owned);
 		Assert.Equal(500, APIManager.Instance.Funds);
 	}
 
@@ -357,8 +331,8 @@ public class GarageTests
 
 		// The store answers unpaid: nothing is credited.
 		TestGame.Click("Buy");
-		Assert.Equal(500, Local.Funds);
-		Assert.False(Data.GetVehicle(Prefabs.GoldTruck).Owned);
+		Assert.Equal(500, TestGame.Local.Funds);
+		Assert.False(TestGame.Data.GetVehicle(Prefabs.GoldTruck).Owned);
 
 		TestGame.Click("Prev", 2.5f);
 		Assert.IsType<VehiclesSheet>(MenuGameManager.Instance.SheetManager.ActiveSheet);

@@ -13,46 +13,6 @@ using Xunit;
 [Collection("engine")]
 public class MenuTests
 {
-	static LocalPlayer Local
-	{
-		get { return LocalPlayer.Instance(); }
-	}
-
-	static GameDataProperties Data
-	{
-		get { return GameObject.Find("_GameData_").GetComponent<GameDataProperties>(); }
-	}
-
-	/// <summary>
-	/// A start up to the welcome sheet; keepSave: a later start on the same device.
-	/// </summary>
-	static void Start(bool keepSave = false)
-	{
-		TestGame.Fresh(keepSave);
-		TestGame.ToMenu();
-		// The first start greets with a message about device identifiers.
-		Host.Click("OK");
-	}
-
-	/// <summary>
-	/// The requests the game sends to its server while the action runs, as APIManager logs them
-	/// in beta builds.
-	/// </summary>
-	static string Requests(Action action)
-	{
-		TextWriter err = Console.Error;
-		StringWriter log = new StringWriter();
-		Console.SetError(log);
-		Globals.Beta = true;
-		try {
-			action();
-		} finally {
-			Globals.Beta = false;
-			Console.SetError(err);
-		}
-		return log.ToString();
-	}
-
 	/// <summary>
 	/// What the game prints (addresses and store pages it opens) while the action runs.
 	/// </summary>
@@ -69,28 +29,9 @@ public class MenuTests
 		return printed.ToString();
 	}
 
-	static string Label(string name)
-	{
-		return GameObject.Find(name).GetComponent<UILabel>().text;
-	}
-
 	static bool Shown(string line)
 	{
 		return Host.Screen().Contains(line + Environment.NewLine);
-	}
-
-	/// <summary>
-	/// Whether the notice comes up within 15 s (notices show one after another, 3 s each).
-	/// </summary>
-	static bool Notified(string text)
-	{
-		for (int i = 0; i < 30; i++) {
-			GameObject shown = GameObject.Find("Notification");
-			if (shown != null && shown.GetComponent<UILabel>().text == text)
-				return true;
-			Engine.Run(0.5f);
-		}
-		return false;
 	}
 
 	static CameraPathAnimator Path(string name)
@@ -102,14 +43,14 @@ public class MenuTests
 	public void M2_AFirstStartRegistersAndIntroducesALaterStartLoadsTheSave()
 	{
 		TestGame.Fresh();
-		string log = Requests(TestGame.ToMenu);
+		string log = TestGame.Requests(TestGame.ToMenu);
 		Assert.Contains("/save/", log);
 		Assert.Contains("/introduce/", log);
-		Assert.True(Local.ActiveProfile.Saved);
-		Assert.Equal(0, Local.ActiveProfile.ID);
-		Assert.Equal("token", Local.Token);
-		Assert.Equal(1.185f, Local.FuelPrice, 3);
-		Assert.Equal(200, Local.AdValue);
+		Assert.True(TestGame.Local.ActiveProfile.Saved);
+		Assert.Equal(0, TestGame.Local.ActiveProfile.ID);
+		Assert.Equal("token", TestGame.Local.Token);
+		Assert.Equal(1.185f, TestGame.Local.FuelPrice, 3);
+		Assert.Equal(200, TestGame.Local.AdValue);
 		Assert.True(Shown("label  Funds: $500"));
 		Assert.True(Shown("label  FuelLevel: 100%"));
 		Assert.True(Shown("label  Version: " + Globals.VERSION));
@@ -119,23 +60,23 @@ public class MenuTests
 		// Five containers on the server by the next start: the save is loaded, not registered
 		// again, and the rate prompt offers five ad values.
 		APIManager.Instance.Containers = 5;
-		Local.Save(Data);
+		TestGame.Local.Save(TestGame.Data);
 		TestGame.Fresh(true);
-		log = Requests(TestGame.ToMenu);
+		log = TestGame.Requests(TestGame.ToMenu);
 		Assert.DoesNotContain("/save/", log);
 		Assert.Contains("/introduce/", log);
-		Assert.Equal(5, Local.Containers);
-		Assert.Contains("$1000", Label("RateText"));
+		Assert.Equal(5, TestGame.Local.Containers);
+		Assert.Contains("$1000", TestGame.Label("RateText"));
 		TestGame.Click("Rate");
-		Assert.True(Local.Rated);
-		Assert.Equal(1500, Local.Funds);
+		Assert.True(TestGame.Local.Rated);
+		Assert.Equal(1500, TestGame.Local.Funds);
 		Assert.False(Shown("button Rate"));
 	}
 
 	[Fact]
 	public void M3_SheetsFadeAlongTheirCameraPathsAndEscapeGoesBack()
 	{
-		Start();
+		TestGame.Start();
 		TweenAlpha overlay = GameObject.Find("Overlay").GetComponent<TweenAlpha>();
 		TestGame.Click("Depot", 0.5f);
 		// Half way through the fade out: the welcome sheet still shows under the darkening overlay.
@@ -168,7 +109,7 @@ public class MenuTests
 	[Fact]
 	public void ASecondSheetAskedForDuringAFadeIsRefused()
 	{
-		Start();
+		TestGame.Start();
 		TestGame.Click("Depot", 0.1f);
 		TestGame.Click("Options", 3f);
 		Assert.IsType<DepotSheet>(MenuGameManager.Instance.SheetManager.ActiveSheet);
@@ -177,19 +118,19 @@ public class MenuTests
 	[Fact]
 	public void M12_AFurnaceModIsBoughtShownOnTheDepotAndThePlantBurnsForFunds()
 	{
-		Start();
+		TestGame.Start();
 		TestGame.Click("Depot", 2.5f);
 		TestGame.Click("Mod542");
-		Assert.Equal("Second Furnace", Label("ModName"));
-		Assert.Equal("$450", Label("ItemPrice"));
+		Assert.Equal("Second Furnace", TestGame.Label("ModName"));
+		Assert.Equal("$450", TestGame.Label("ItemPrice"));
 		GameObject depot = GameObject.Find("Depot");
 		Assert.False(SSTools.FindChildTransform("Furnace2", depot.transform, true).gameObject.activeSelf);
 		TestGame.Click("Buy");
-		Assert.True(Local.IsItem(Prefabs.SecondFurnace));
-		Assert.Equal(50, Local.Funds);
+		Assert.True(TestGame.Local.IsItem(Prefabs.SecondFurnace));
+		Assert.Equal(50, TestGame.Local.Funds);
 		Assert.True(SSTools.FindChildTransform("Furnace2", depot.transform, true).gameObject.activeSelf);
 		Assert.False(SSTools.FindChildTransform("FurnaceSeparator", depot.transform, true).gameObject.activeSelf);
-		Assert.True(Notified("You bought 'Second Furnace'"));
+		Assert.True(TestGame.Notified("You bought 'Second Furnace'"));
 
 		// Garbage delivered 100 s ago: two furnaces burn 2 x 1.6 kg a second (320 kg), paid at
 		// (1 + 0.5) x 1.2 a kg; a second more may pass on the clock while the test runs.
@@ -200,9 +141,9 @@ public class MenuTests
 		Engine.Run(2.5f);
 		int amount = ProcessingPlant.Instance.Amount;
 		Assert.InRange(amount, 670, 680);
-		Assert.InRange(Local.Funds, 50 + 575, 50 + 595);
-		Assert.Equal(amount.ToString(), Label("DepotAmount"));
-		Assert.Equal("$" + Local.Funds, Label("Funds"));
+		Assert.InRange(TestGame.Local.Funds, 50 + 575, 50 + 595);
+		Assert.Equal(amount.ToString(), TestGame.Label("DepotAmount"));
+		Assert.Equal("$" + TestGame.Local.Funds, TestGame.Label("Funds"));
 		// The grapples work while there is garbage.
 		Assert.True(GameObject.Find("GrappleA").GetComponent<Animator>().GetBool("Operate"));
 	}
@@ -210,9 +151,9 @@ public class MenuTests
 	[Fact]
 	public void AFanIsLockedUntilTheFurnaceItDependsOnIsOwned()
 	{
-		Start();
+		TestGame.Start();
 		APIManager.Instance.Funds = 5000;
-		Local.Funds = 5000;
+		TestGame.Local.Funds = 5000;
 		TestGame.Click("Depot", 2.5f);
 		TestGame.Click("Mod546");
 		Assert.True(Shown("button Buy (disabled)"));
@@ -227,49 +168,49 @@ public class MenuTests
 	[Fact]
 	public void M13_AnAdGivesFundsAPurchaseEndsUnpaidAndADeliveredOneIsCredited()
 	{
-		Start();
+		TestGame.Start();
 		TestGame.Click("AddFunds");
 		Assert.True(Shown("label  Label: View ad to receive $200!"));
-		string log = Requests(() => TestGame.Click("WatchAd"));
+		string log = TestGame.Requests(() => TestGame.Click("WatchAd"));
 		Assert.Contains("/ad/", log);
-		Assert.Equal(700, Local.Funds);
-		Assert.True(Notified("200 added!"));
+		Assert.Equal(700, TestGame.Local.Funds);
+		Assert.True(TestGame.Notified("200 added!"));
 
 		// The shop lists the store's products; buying one is declined by the store.
 		TestGame.Click("Shop", 2f);
 		Assert.True(Shown("label  Item: com.jallerel.gts.5k"));
 		TestGame.Click("Buy");
-		Assert.Equal(700, Local.Funds);
+		Assert.Equal(700, TestGame.Local.Funds);
 
 		// A purchase whose receipt passed: credited by the server, completed with the store.
-		Local.AddPurchase(IAPManager.Instance.GetProduct("com.jallerel.gts.5k"));
-		log = Requests(() => Engine.Run(0.5f));
+		TestGame.Local.AddPurchase(IAPManager.Instance.GetProduct("com.jallerel.gts.5k"));
+		log = TestGame.Requests(() => Engine.Run(0.5f));
 		Assert.Contains("/iap/", log);
-		Assert.Equal(5700, Local.Funds);
-		Assert.Null(Local.GetPurchase());
-		Assert.True(Notified("Thank you!\nPurchase Successful!"));
+		Assert.Equal(5700, TestGame.Local.Funds);
+		Assert.Null(TestGame.Local.GetPurchase());
+		Assert.True(TestGame.Notified("Thank you!\nPurchase Successful!"));
 	}
 
 	[Fact]
 	public void M14_AnOfferAdGivesFunds()
 	{
-		Start();
+		TestGame.Start();
 		// A clean truck and an empty plant leave only the funds offer.
-		Data.GetVehicle(Local.VehicleID).Dirt = 1f;
+		TestGame.Data.GetVehicle(TestGame.Local.VehicleID).Dirt = 1f;
 		Engine.Run(8f);
 		TestGame.Click("OfferFunds");
-		Assert.Contains("$200", Label("OfferText"));
-		string log = Requests(() => TestGame.Click("WatchOffer"));
+		Assert.Contains("$200", TestGame.Label("OfferText"));
+		string log = TestGame.Requests(() => TestGame.Click("WatchOffer"));
 		Assert.Contains("/offer/", log);
-		Assert.Equal(700, Local.Funds);
+		Assert.Equal(700, TestGame.Local.Funds);
 		Assert.False(Shown("button OfferFunds"));
 	}
 
 	[Fact]
 	public void AnIgnoredOfferMakesWayForTheNext()
 	{
-		Start();
-		Data.GetVehicle(Local.VehicleID).Dirt = 1f;
+		TestGame.Start();
+		TestGame.Data.GetVehicle(TestGame.Local.VehicleID).Dirt = 1f;
 		Engine.Run(8f);
 		Assert.True(Shown("button OfferFunds"));
 		// Unanswered, it is hidden within 30 s; the next comes within 40 s more.
@@ -287,61 +228,61 @@ public class MenuTests
 	[Fact]
 	public void M15_FuelIsBoughtWithFundsOrAnAd()
 	{
-		Start();
-		VehicleProperties vp = Data.GetVehicle(Local.VehicleID);
+		TestGame.Start();
+		VehicleProperties vp = TestGame.Data.GetVehicle(TestGame.Local.VehicleID);
 		float tank = vp.GetTankCapacity();
 		vp.Fuel = tank - 100f;
 		TestGame.Click("Fuel");
-		Assert.Equal("Fill up 100 litres", Label("FuelAmount"));
-		string log = Requests(() => TestGame.Click("PayFuel"));
+		Assert.Equal("Fill up 100 litres", TestGame.Label("FuelAmount"));
+		string log = TestGame.Requests(() => TestGame.Click("PayFuel"));
 		Assert.Contains("/buyfuel/", log);
-		Assert.Equal(500 - 118, Local.Funds);
+		Assert.Equal(500 - 118, TestGame.Local.Funds);
 		Assert.Equal(tank, vp.Fuel, 2);
-		Assert.Equal("100%", Label("FuelLevel"));
+		Assert.Equal("100%", TestGame.Label("FuelLevel"));
 
 		// The ad gives what the ad value buys: 200 / 1.185 litres.
 		vp.Fuel = 0f;
 		TestGame.Click("Fuel");
 		TestGame.Click("AdFuel");
-		Assert.Equal(500 - 118, Local.Funds);
+		Assert.Equal(500 - 118, TestGame.Local.Funds);
 		Assert.Equal(Math.Min(tank, 168.776f), vp.Fuel, 2);
 	}
 
 	[Fact]
 	public void FuelBeyondTheFundsIsRefused()
 	{
-		Start();
-		VehicleProperties vp = Data.GetVehicle(Local.VehicleID);
+		TestGame.Start();
+		VehicleProperties vp = TestGame.Data.GetVehicle(TestGame.Local.VehicleID);
 		vp.Fuel = 0f;
 		APIManager.Instance.Funds = 10;
 		TestGame.Click("Fuel");
 		TestGame.Click("PayFuel");
 		Assert.Equal(0f, vp.Fuel);
-		Assert.True(Notified("Not enough money!"));
+		Assert.True(TestGame.Notified("Not enough money!"));
 	}
 
 	[Fact]
 	public void M16_OptionsAreSavedOnLeavingAndTheCloudSaveCanBeDeleted()
 	{
-		Start();
+		TestGame.Start();
 		TestGame.Click("Options", 2f);
 		Assert.True(Host.Slide("Sensitivity", 0.75f));
-		Assert.Equal("150.00%", Label("SensitivityValue"));
+		Assert.Equal("150.00%", TestGame.Label("SensitivityValue"));
 		TestGame.Click("DayNight");
-		Assert.True(Notified("Always day"));
+		Assert.True(TestGame.Notified("Always day"));
 		TestGame.Click("Rain");
 		Assert.Equal("Clouds_Button", GameObject.Find("Rain").GetComponent<UIButton>().normalSprite);
 		Assert.Contains("OpenURL: " + Globals.PRIVACY_URL, Printed(() => TestGame.Click("Privacy")));
 		TestGame.Click("Prev", 2f);
 
-		Start(true);
-		Assert.Equal(1.5f, Local.SSensitivity);
-		Assert.Equal(1, Local.DayNightType);
-		Assert.Equal(1, Local.RainMode);
+		TestGame.Start(true);
+		Assert.Equal(1.5f, TestGame.Local.SSensitivity);
+		Assert.Equal(1, TestGame.Local.DayNightType);
+		Assert.Equal(1, TestGame.Local.RainMode);
 
 		TestGame.Click("Options", 2f);
 		TestGame.Click("DeleteCloud");
-		Assert.Equal("Delete your local and cloud save game?", Label("MessageText"));
+		Assert.Equal("Delete your local and cloud save game?", TestGame.Label("MessageText"));
 		TestGame.Click("OK", 3f);
 		Assert.False(PlayerPrefs.HasKey("save"));
 		Assert.True(Application.QuitRequested);
@@ -350,14 +291,14 @@ public class MenuTests
 	[Fact]
 	public void M17_TheFirstStartOpensTheControlsThenTheWorldLoads()
 	{
-		Start();
-		string log = Requests(() => TestGame.Click("Start", 2.5f));
+		TestGame.Start();
+		string log = TestGame.Requests(() => TestGame.Click("Start", 2.5f));
 		Assert.Contains("/putsave/", log);
 		Assert.IsType<ControlsSheet>(MenuGameManager.Instance.SheetManager.ActiveSheet);
 		Assert.True(Shown("toggle Automatic [x]"));
 		TestGame.Click("Manual");
-		Assert.Equal(GearboxType.eManual, Local.Gearbox);
-		Assert.Equal("Manual gearbox", Label("GearboxText"));
+		Assert.Equal(GearboxType.eManual, TestGame.Local.Gearbox);
+		Assert.Equal("Manual gearbox", TestGame.Label("GearboxText"));
 		Assert.True(Shown("toggle Automatic [ ]"));
 
 		Host.Click("Play");
@@ -367,9 +308,9 @@ public class MenuTests
 		Assert.Equal("IW_World", Globals.NextLevelName);
 
 		// The choice was saved; with containers, Start goes straight to the world.
-		Start(true);
-		Assert.Equal(GearboxType.eManual, Local.Gearbox);
-		Local.Containers = 1;
+		TestGame.Start(true);
+		Assert.Equal(GearboxType.eManual, TestGame.Local.Gearbox);
+		TestGame.Local.Containers = 1;
 		Host.Click("Start");
 		Assert.Equal("IW_World", Globals.NextLevelName);
 		Assert.IsType<LoadLevelSheet>(MenuGameManager.Instance.SheetManager.ActiveSheet);
@@ -382,11 +323,11 @@ public class MenuTests
 		StaticInterop.SetInstalledApps("com.jallerel.eas");
 		try {
 			TestGame.ToMenu();
-			Assert.Equal(0.05f, Local.Bonus, 3);
-			Assert.Equal("+5%", Label("BonusValue"));
+			Assert.Equal(0.05f, TestGame.Local.Bonus, 3);
+			Assert.Equal("+5%", TestGame.Label("BonusValue"));
 			TestGame.Click("Bonus", 2.5f);
-			Assert.Equal("+5%", Label("GameEASBonus"));
-			Assert.Equal("install", Label("GameCTSBonus"));
+			Assert.Equal("+5%", TestGame.Label("GameEASBonus"));
+			Assert.Equal("install", TestGame.Label("GameCTSBonus"));
 			Assert.Contains("market://details?id=com.jallerel.cts", Printed(() => TestGame.Click("GameCTS")));
 			Assert.Equal("", Printed(() => TestGame.Click("GameEAS")));
 		} finally {
@@ -397,9 +338,9 @@ public class MenuTests
 	[Fact]
 	public void M19_TheExitSheetFadesTheSoundAndQuits()
 	{
-		Start();
+		TestGame.Start();
 		AudioSource music = MenuGameManager.Instance.GetComponent<AudioSource>();
-		Assert.Equal(Local.MusicVolume, music.volume);
+		Assert.Equal(TestGame.Local.MusicVolume, music.volume);
 		TestGame.Click("Exit", 1.5f);
 		Assert.False(Application.QuitRequested);
 		Engine.Run(1f);
@@ -410,7 +351,7 @@ public class MenuTests
 	[Fact]
 	public void M20_AchievementsUnlockFromPurchasesAndAreKeptInTheSave()
 	{
-		Start();
+		TestGame.Start();
 		Achievement twoIsBetter = new Achievement_TwoIsBetter();
 		Assert.False(AchievementManager.Instance.IsAchievementUnlocked(twoIsBetter));
 		TestGame.Click("Depot", 2.5f);
@@ -419,29 +360,29 @@ public class MenuTests
 		Assert.True(AchievementManager.Instance.IsAchievementUnlocked(twoIsBetter));
 		Assert.True(PlayGamesPlatform.Instance.GetAchievement(twoIsBetter.ID).IsUnlocked);
 
-		Start(true);
+		TestGame.Start(true);
 		Assert.True(AchievementManager.Instance.IsAchievementUnlocked(twoIsBetter));
 	}
 
 	[Fact]
 	public void M21_StatsAndTheSaveGoToTheServerAndANewerServerSaveIsFetched()
 	{
-		Start();
+		TestGame.Start();
 		// A run's stats: sent when the menu is entered again. The offline server gives a new
 		// profile no unique id, without which no stats are sent; a server that does gives one.
-		Local.ActiveProfile.UniqueId = "unique";
-		Local.ActiveProfile.AddStats();
-		string log = Requests(() => TestGame.Load("Menu", 3f));
+		TestGame.Local.ActiveProfile.UniqueId = "unique";
+		TestGame.Local.ActiveProfile.AddStats();
+		string log = TestGame.Requests(() => TestGame.Load("Menu", 3f));
 		Assert.Contains("/stats/", log);
-		Assert.Null(Local.ActiveProfile.GetNextStats());
-		Assert.True(Local.ServerSaved);
+		Assert.Null(TestGame.Local.ActiveProfile.GetNextStats());
+		Assert.True(TestGame.Local.ServerSaved);
 
 		// The server's save key differs from the one kept: its save is fetched.
-		Local.ActiveProfile.SaveKey = "older";
-		Local.Save(Data);
+		TestGame.Local.ActiveProfile.SaveKey = "older";
+		TestGame.Local.Save(TestGame.Data);
 		TestGame.Fresh(true);
-		log = Requests(TestGame.ToMenu);
+		log = TestGame.Requests(TestGame.ToMenu);
 		Assert.Contains("/getsave/", log);
-		Assert.Equal("savekey", Local.ActiveProfile.SaveKey);
+		Assert.Equal("savekey", TestGame.Local.ActiveProfile.SaveKey);
 	}
 }

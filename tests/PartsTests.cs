@@ -9,37 +9,11 @@ using Xunit;
 [Collection("engine")]
 public class PartsTests
 {
-	static VehicleInputManager Truck
-	{
-		get { return (GameManager.Instance() as GTSGameManager).VIM; }
-	}
-
-	static void ToMenu()
-	{
-		TestGame.Fresh();
-		TestGame.ToMenu();
-		Host.Click("OK");
-	}
-
-	/// <summary>
-	/// From the welcome sheet into the world, until it has faded in with the truck spawned.
-	/// </summary>
-	static void Drive()
-	{
-		ToMenu();
-		TestGame.Click("Start", 2f);
-		Host.Click("Play");
-		for (int i = 0; i < 40 && !(GameManager.Instance() != null && Truck != null && !OverlayManager.Instance.IsPlaying()
-			&& !OverlayManager.Instance.Black.gameObject.activeSelf); i++)
-			Engine.Run(0.5f);
-		Assert.NotNull(Truck);
-	}
-
 	[Fact]
 	public void TheReverseLightsComeOnInReverseAndFadeInDrive()
 	{
-		Drive();
-		Material mat = Truck.GetComponent<ReverseLights>().ReverseMat;
+		TestGame.Enter();
+		Material mat = TestGame.Truck.GetComponent<ReverseLights>().ReverseMat;
 		Assert.Equal(0.01f, mat.GetFloat("_Intensity"), 3);
 		TestGame.Click("Reverse");
 		Assert.True(mat.GetFloat("_Intensity") >= 1.01f);
@@ -50,7 +24,7 @@ public class PartsTests
 	[Fact]
 	public void TheDepotGrapplesCarryGarbageWhileThePlantHoldsSome()
 	{
-		ToMenu();
+		TestGame.Start();
 		Dictionary<string, object> plant = new Dictionary<string, object>();
 		plant.Add("Time", SSTools.Seconds());
 		plant.Add("Amount", 1000.0);
@@ -76,7 +50,7 @@ public class PartsTests
 	[Fact]
 	public void TheCharacterIsAnimatedUntilItFallsAsARagdoll()
 	{
-		Drive();
+		TestGame.Enter();
 		RagdollHelper character = GameObject.Find("Character").GetComponent<RagdollHelper>();
 		Rigidbody head = GameObject.Find("Head").GetComponent<Rigidbody>();
 		Assert.Equal("Hips", character.SkeletonRoot.name);

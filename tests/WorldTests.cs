@@ -11,75 +11,9 @@ using Xunit;
 [Collection("engine")]
 public class WorldTests
 {
-	static LocalPlayer Local
-	{
-		get { return LocalPlayer.Instance(); }
-	}
-
-	static GameDataProperties Data
-	{
-		get { return GameObject.Find("_GameData_").GetComponent<GameDataProperties>(); }
-	}
-
-	static VehicleProperties Vehicle
-	{
-		get { return Data.GetVehicle(Local.VehicleID); }
-	}
-
-	static GTSGameManager Game
-	{
-		get { return GameManager.Instance() as GTSGameManager; }
-	}
-
-	static VehicleInputManager Truck
-	{
-		get { return Game.VIM; }
-	}
-
 	static FuelTank Tank
 	{
-		get { return Truck.Drivetrain.fuelTanks[0]; }
-	}
-
-	/// <summary>
-	/// A start up to the welcome sheet; keepSave: a later start on the same device.
-	/// </summary>
-	static void ToMenu(bool keepSave)
-	{
-		TestGame.Fresh(keepSave);
-		TestGame.ToMenu();
-		Host.Click("OK");
-	}
-
-	/// <summary>
-	/// From the welcome sheet: Start (the controls the first time, where gearbox is chosen,
-	/// then Play) until the world has faded in with the truck spawned.
-	/// </summary>
-	static void Drive(string gearbox = null)
-	{
-		TestGame.Click("Start", 2f);
-		if (gearbox != null)
-			TestGame.Click(gearbox);
-		Host.Click("Play");
-		for (int i = 0; i < 40 && !(Game != null && Truck != null && !OverlayManager.Instance.IsPlaying()
-			&& !OverlayManager.Instance.Black.gameObject.activeSelf); i++)
-			Engine.Run(0.5f);
-		Assert.NotNull(Truck);
-	}
-
-	static void Enter(bool keepSave = false, string gearbox = null)
-	{
-		ToMenu(keepSave);
-		Drive(gearbox);
-	}
-
-	/// <summary>
-	/// Drives to the world object (Host.Drive) and stops there.
-	/// </summary>
-	static void At(string name)
-	{
-		Assert.True(Host.Drive(name), "no object " + name + "\n" + Host.Screen());
-		Engine.Run(1f);
+		get { return TestGame.Truck.Drivetrain.fuelTanks[0]; }
 	}
 
 	static void Click(string name, float seconds = 1f)
@@ -91,25 +25,6 @@ public class WorldTests
 	{
 		GameObject go = GameObject.Find(name);
 		return go != null;
-	}
-
-	static string Label(string name)
-	{
-		return GameObject.Find(name).GetComponent<UILabel>().text;
-	}
-
-	/// <summary>
-	/// Whether the notice comes up within 15 s (notices show one after another, 3 s each).
-	/// </summary>
-	static bool Notified(string text)
-	{
-		for (int i = 0; i < 30; i++) {
-			GameObject shown = GameObject.Find("Notification");
-			if (shown != null && shown.GetComponent<UILabel>().text == text)
-				return true;
-			Engine.Run(0.5f);
-		}
-		return false;
 	}
 
 	static IWTrashContainer Container(int number)
@@ -146,28 +61,28 @@ public class WorldTests
 	/// </summary>
 	static void Trash(int number)
 	{
-		At("Container" + number);
+		TestGame.At("Container" + number);
 		Click("Trash", 8f);
 	}
 
 	[Fact]
 	public void W1_TheMapLoadsTheTruckSpawnsAndEveryContainerIsOnTheMinimap()
 	{
-		Enter();
+		TestGame.Enter();
 		Assert.True(IWManager.Instance.IsReady());
 		Assert.Equal("world.json", IWManager.Instance.MapName);
 		Assert.Equal("0_0", IWPlayer.Instance.Cell.GetKey());
-		Assert.Equal("0_0 IWNorth", Vehicle.SpawnCell);
+		Assert.Equal("0_0 IWNorth", TestGame.Vehicle.SpawnCell);
 		Assert.Equal(7, MinimapIcons().Count);
 		Assert.Equal(7, ActiveIcons());
 		Assert.True(IWClimate.Instance.enabled);
 		Assert.True(IWClimate.Instance.CanRain);
-		Assert.Equal(Local.DayLength, IWClimate.Instance.DayLength);
+		Assert.Equal(TestGame.Local.DayLength, IWClimate.Instance.DayLength);
 		float time = IWClimate.Instance.TimeOfDay;
 		Engine.Run(12f);
-		Assert.Equal(time + 12f / Local.DayLength, IWClimate.Instance.TimeOfDay, 3);
+		Assert.Equal(time + 12f / TestGame.Local.DayLength, IWClimate.Instance.TimeOfDay, 3);
 		Assert.True(Shown("Exit") && Shown("Steering") && Shown("Drive"));
-		Assert.Equal("500", Label("Funds"));
+		Assert.Equal("500", TestGame.Label("Funds"));
 		Click("Minimap");
 		Assert.True(IWMinimap.Instance.IsVisible());
 		// The traffic scene runs beside the world.
@@ -179,80 +94,80 @@ public class WorldTests
 	[Fact]
 	public void W2_TrashLoadsAContainerWhichIsOffTheMapUntilItsRefillAndAFullTruckGoesToTheDepot()
 	{
-		Enter();
+		TestGame.Enter();
 		Assert.False(Shown("Trash"));
-		At("Container3");
+		TestGame.At("Container3");
 		Assert.True(Shown("Trash"));
 		Click("Trash", 8f);
-		Assert.True(Vehicle.Garbage > 0);
-		Assert.Equal(Vehicle.Garbage.ToString(), Label("GarbageAmount"));
-		Assert.Equal(1, Vehicle.Containers);
+		Assert.True(TestGame.Vehicle.Garbage > 0);
+		Assert.Equal(TestGame.Vehicle.Garbage.ToString(), TestGame.Label("GarbageAmount"));
+		Assert.Equal(1, TestGame.Vehicle.Containers);
 		Assert.Equal(6, ActiveIcons());
-		At("Container5");
-		At("Container3");
+		TestGame.At("Container5");
+		TestGame.At("Container3");
 		Assert.False(Shown("Trash"));
 		// An hour later (the refill time, in real seconds) it is full again.
 		Dictionary<int, ContainerState> states = (Dictionary<int, ContainerState>)typeof(GTSGameManager)
-			.GetField("_containers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Game);
-		Assert.InRange(states[3].RefillTime - SSTools.Seconds(), Game.RefillTime - 60, Game.RefillTime);
+			.GetField("_containers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Game);
+		Assert.InRange(states[3].RefillTime - SSTools.Seconds(), TestGame.Game.RefillTime - 60, TestGame.Game.RefillTime);
 		states[3].RefillTime = SSTools.Seconds() - 1;
 		Engine.Run(1.5f);
 		Assert.Equal(7, ActiveIcons());
 
 		// A truck that one more container fills is sent to the depot.
-		Vehicle.Prefab.GetComponent<VehicleInputManager>().GetCompactor(Vehicle.ActiveCompactor).Capacity = Vehicle.Garbage + 50;
+		TestGame.Vehicle.Prefab.GetComponent<VehicleInputManager>().GetCompactor(TestGame.Vehicle.ActiveCompactor).Capacity = TestGame.Vehicle.Garbage + 50;
 		Trash(4);
-		Assert.True(Vehicle.Garbage >= Vehicle.GarbageCapacity);
-		Assert.True(Notified("Navigating to depot!"));
-		Assert.Equal("12km", Label("RouteDistance"));
-		At("Container5");
-		int garbage = Vehicle.Garbage;
+		Assert.True(TestGame.Vehicle.Garbage >= TestGame.Vehicle.GarbageCapacity);
+		Assert.True(TestGame.Notified("Navigating to depot!"));
+		Assert.Equal("12km", TestGame.Label("RouteDistance"));
+		TestGame.At("Container5");
+		int garbage = TestGame.Vehicle.Garbage;
 		Click("Trash");
-		Assert.True(Notified("Your truck is full - return to the depot!"));
-		Assert.Equal(garbage, Vehicle.Garbage);
+		Assert.True(TestGame.Notified("Your truck is full - return to the depot!"));
+		Assert.Equal(garbage, TestGame.Vehicle.Garbage);
 	}
 
 	[Fact]
 	public void W3_TheDepotDoorOpensAndTheBayUnloadsIntoThePlant()
 	{
-		Enter();
+		TestGame.Enter();
 		Trash(3);
-		int garbage = Vehicle.Garbage;
-		At("Container4");
-		At("DepotDoor");
+		int garbage = TestGame.Vehicle.Garbage;
+		TestGame.At("Container4");
+		TestGame.At("DepotDoor");
 		IWDepot depot = IWManager.Instance.Cells["1_-2"].cell.GetComponentInChildren<IWDepot>();
 		Assert.True(depot.Door.GetBool("Open"));
 		Engine.Run(1f);
 		Assert.True(depot.Door.GetCurrentAnimatorStateInfo(0).IsName("Open"));
-		At("DepotBay");
+		TestGame.At("DepotBay");
 		Assert.False(depot.Door.GetBool("Open"));
 		Click("Unload", 8f);
-		Assert.Equal(0, Vehicle.Garbage);
-		Assert.Equal("0", Label("GarbageAmount"));
+		Assert.Equal(0, TestGame.Vehicle.Garbage);
+		Assert.Equal("0", TestGame.Label("GarbageAmount"));
 		Assert.InRange(ProcessingPlant.Instance.Amount, garbage - 20, garbage);
 		// The displays follow the plant (/process/ each second).
 		Engine.Run(1.5f);
-		Assert.Equal(ProcessingPlant.Instance.Amount.ToString(), Label("DepotAmount"));
-		Assert.Equal(Local.Funds.ToString(), Label("DepotFunds"));
+		Assert.Equal(ProcessingPlant.Instance.Amount.ToString(), TestGame.Label("DepotAmount"));
+		Assert.Equal(TestGame.Local.Funds.ToString(), TestGame.Label("DepotFunds"));
 	}
 
 	[Fact]
 	public void W4_GPSShowsTheRouteWithArrowsAndItsDistance()
 	{
-		Enter();
+		TestGame.Enter();
 		// At spawn the truck is routed to the nearest container.
 		Assert.True(Shown("RouteDistance"));
 		Click("GPS");
 		Click("ToDepot");
-		Assert.Equal("18km", Label("RouteDistance"));
+		Assert.Equal("18km", TestGame.Label("RouteDistance"));
 		Transform arrow = IWPlayer.Instance.Cell.transform.Find("DirectionArrow");
 		Assert.True(arrow.gameObject.activeSelf);
 		Click("GPS");
 		Click("ToFuel");
-		Assert.Equal("6km", Label("RouteDistance"));
+		Assert.Equal("6km", TestGame.Label("RouteDistance"));
 		// The arrow points east, to the station's cell.
 		Assert.Equal(90f, arrow.eulerAngles.y, 1);
-		At("FuelStation");
+		TestGame.At("FuelStation");
 		Assert.False(Shown("RouteDistance"));
 		Assert.False(arrow.gameObject.activeSelf);
 		Assert.True(Shown("EnterRightArrow") || Shown("EnterLeftArrow"));
@@ -261,22 +176,22 @@ public class WorldTests
 	[Fact]
 	public void W5_FuelIsBoughtAtTheStationStoppedAndAnEmptyTankAsksForHelp()
 	{
-		Enter();
-		At("FuelStation");
+		TestGame.Enter();
+		TestGame.At("FuelStation");
 		Tank.currentFuel = 150;
 		// Moving: the station asks to stop.
 		for (int i = 0; i < 5; i++) {
-			Truck.transform.position += Truck.transform.forward * 0.2f;
+			TestGame.Truck.transform.position += TestGame.Truck.transform.forward * 0.2f;
 			Engine.Frame(Host.FrameTime);
 		}
 		Host.Click("Fuel");
-		Assert.True(Notified("You have to Stop!"));
+		Assert.True(TestGame.Notified("You have to Stop!"));
 		Engine.Run(0.5f);
 		Click("Fuel", 2f);
-		Assert.Equal("Fill up 50 litres", Label("FuelAmount"));
+		Assert.Equal("Fill up 50 litres", TestGame.Label("FuelAmount"));
 		Click("Pay", 2f);
 		Assert.Equal(200f, Tank.currentFuel, 1);
-		Assert.Equal(500 - 59, Local.Funds);
+		Assert.Equal(500 - 59, TestGame.Local.Funds);
 
 		Tank.currentFuel = 190;
 		Click("Fuel", 2f);
@@ -285,7 +200,7 @@ public class WorldTests
 
 		Tank.currentFuel = 0;
 		Engine.Run(1f);
-		Assert.Equal("You have no fuel, call for help!", Label("MessageText"));
+		Assert.Equal("You have no fuel, call for help!", TestGame.Label("MessageText"));
 		Click("OK", 2f);
 		Assert.True(Shown("HelpDialog"));
 		Click("Pay", 3f);
@@ -295,65 +210,65 @@ public class WorldTests
 	[Fact]
 	public void W6_TheTollGateOpensWhenPaidAndTheFerryGivesItsTicketAfterAnAd()
 	{
-		Enter();
-		At("TollGate");
+		TestGame.Enter();
+		TestGame.At("TollGate");
 		IWTollGate gate = GameObject.Find("TollGate").GetComponent<IWTollGate>();
 		Assert.True(gate.GateCollider.enabled);
 		Click("Toll", 2f);
-		Assert.Equal("Pay $20 toll", Label("TollDialog/Pay/Label"));
+		Assert.Equal("Pay $20 toll", TestGame.Label("TollDialog/Pay/Label"));
 		Click("Pay", 2f);
 		Assert.False(gate.GateCollider.enabled);
 		Assert.False(Shown("Toll"));
-		Assert.Equal(480, Local.Funds);
-		Assert.False(Vehicle.Ticket);
+		Assert.Equal(480, TestGame.Local.Funds);
+		Assert.False(TestGame.Vehicle.Ticket);
 
-		At("Ferry");
+		TestGame.At("Ferry");
 		IWTollGate ferry = GameObject.Find("Ferry").GetComponent<IWTollGate>();
 		Click("Toll", 2f);
-		Assert.Equal("Pay $40 ferry ticket", Label("TollDialog/Pay/Label"));
+		Assert.Equal("Pay $40 ferry ticket", TestGame.Label("TollDialog/Pay/Label"));
 		Click("Ad", 2f);
 		Assert.False(ferry.GateCollider.enabled);
-		Assert.True(Vehicle.Ticket);
+		Assert.True(TestGame.Vehicle.Ticket);
 	}
 
 	[Fact]
 	public void W7_TheCarWashCleansTheTruckForPayOrAnAd()
 	{
-		Enter();
-		Truck.Dirt = 0.4f;
-		At("CarWash");
+		TestGame.Enter();
+		TestGame.Truck.Dirt = 0.4f;
+		TestGame.At("CarWash");
 		Click("Carwash", 2f);
-		Assert.Equal("Pay $200", Label("CarwashDialog/Pay/Label"));
+		Assert.Equal("Pay $200", TestGame.Label("CarwashDialog/Pay/Label"));
 		Click("Pay", 3f);
-		Assert.Equal(1f, Truck.Dirt);
-		Assert.Equal(1f, Vehicle.Dirt);
-		Assert.Equal(300, Local.Funds);
-		Assert.True(Notified("Your vehicle is clean!"));
+		Assert.Equal(1f, TestGame.Truck.Dirt);
+		Assert.Equal(1f, TestGame.Vehicle.Dirt);
+		Assert.Equal(300, TestGame.Local.Funds);
+		Assert.True(TestGame.Notified("Your vehicle is clean!"));
 
-		Truck.Dirt = 0.2f;
-		At("Container4");
-		At("CarWash");
+		TestGame.Truck.Dirt = 0.2f;
+		TestGame.At("Container4");
+		TestGame.At("CarWash");
 		Click("Carwash", 2f);
 		Click("Ad", 3f);
-		Assert.Equal(1f, Truck.Dirt);
+		Assert.Equal(1f, TestGame.Truck.Dirt);
 	}
 
 	[Fact]
 	public void W8_HelpPutsTheTruckBackOnARoadEntryWith20Fuel()
 	{
-		Enter();
-		At("Container3");
+		TestGame.Enter();
+		TestGame.At("Container3");
 		Tank.currentFuel = 5;
 		Click("Help", 2f);
-		Assert.Equal("Pay $200", Label("HelpDialog/Pay/Label"));
+		Assert.Equal("Pay $200", TestGame.Label("HelpDialog/Pay/Label"));
 		Click("Pay", 3f);
 		Assert.Equal(25f, Tank.currentFuel, 1);
-		Assert.Equal(300, Local.Funds);
+		Assert.Equal(300, TestGame.Local.Funds);
 		BetterList<IWRoadData> entries = new BetterList<IWRoadData>();
 		IWPlayer.Instance.Cell.GetAllTrafficEntries(entries, new BetterList<IWRoadData>());
 		bool onEntry = false;
 		foreach (IWRoadData rd in entries) {
-			Vector3 d = rd.waypoint.Transf.position - Truck.transform.position;
+			Vector3 d = rd.waypoint.Transf.position - TestGame.Truck.transform.position;
 			onEntry |= Mathf.Abs(d.x) < 0.01f && Mathf.Abs(d.z) < 0.01f;
 		}
 		Assert.True(onEntry);
@@ -362,21 +277,21 @@ public class WorldTests
 	[Fact]
 	public void W9_TheHUDSwitchesTheTrucksPartsAndTheQuitDialogPauses()
 	{
-		Enter();
+		TestGame.Enter();
 		Click("Camera");
-		Assert.Equal("2", Label("CameraName"));
-		Assert.Equal(1, Truck.ActiveCamera);
+		Assert.Equal("2", TestGame.Label("CameraName"));
+		Assert.Equal(1, TestGame.Truck.ActiveCamera);
 		Click("Headlights");
-		Assert.True(Truck.Headlights[0].enabled);
+		Assert.True(TestGame.Truck.Headlights[0].enabled);
 		Click("Beam");
-		Assert.Equal("HIGH", Label("Beam/Label"));
-		Assert.True(Truck.HighBeams[0].enabled);
+		Assert.Equal("HIGH", TestGame.Label("Beam/Label"));
+		Assert.True(TestGame.Truck.HighBeams[0].enabled);
 		Click("Wipers");
-		Assert.Equal(1f, Truck.Wipers.GetFloat("Speed"));
+		Assert.Equal(1f, TestGame.Truck.Wipers.GetFloat("Speed"));
 		Click("Cruise");
 		Assert.Equal(Color.blue, GameObject.Find("Cruise").GetComponent<UIButton>().defaultColor);
 		Click("Beacons");
-		Assert.True(Truck.GetComponent<BeaconLight>().IsActive);
+		Assert.True(TestGame.Truck.GetComponent<BeaconLight>().IsActive);
 		Click("ParkingBrake");
 		Assert.Equal(Color.red, GameObject.Find("ParkingBrake/Label").GetComponent<UILabel>().color);
 		Click("Minimap");
@@ -389,7 +304,7 @@ public class WorldTests
 		Click("Continue");
 		Assert.True(Shown("Exit"));
 		float ud, fb, lr;
-		Truck.GetSeatAdjustments(out ud, out fb, out lr);
+		TestGame.Truck.GetSeatAdjustments(out ud, out fb, out lr);
 		Assert.Equal(1f, ud);
 
 		Click("Exit");
@@ -407,9 +322,9 @@ public class WorldTests
 	[Fact]
 	public void W10_SlidersGearButtonsIndicatorsAndHornDriveTheTruck()
 	{
-		ToMenu(false);
-		Drive("Manual");
-		AxisPlayerInput input = (AxisPlayerInput)Game.PlayerInput[0];
+		TestGame.Start();
+		TestGame.Drive("Manual");
+		AxisPlayerInput input = (AxisPlayerInput)TestGame.Game.PlayerInput[0];
 		float throttle, brake, steer, handbrake;
 		Host.Slide("Steering", 1f);
 		input.GetInput(out throttle, out brake, out steer, out handbrake);
@@ -417,7 +332,7 @@ public class WorldTests
 		Engine.Run(1f);
 		Assert.Equal(0.5f, input.Steering.value);
 
-		Drivetrain dt = Truck.Drivetrain;
+		Drivetrain dt = TestGame.Truck.Drivetrain;
 		Click("Gear3");
 		Assert.Equal(dt.first + 2, dt.gear);
 		// Pulling away in third burns the clutch: its button flashes.
@@ -435,47 +350,47 @@ public class WorldTests
 		Assert.Equal(dt.first, dt.gear);
 
 		Click("IndicatorLeft");
-		Assert.True(Truck.IndicatorsLeft[0].activeSelf);
+		Assert.True(TestGame.Truck.IndicatorsLeft[0].activeSelf);
 		Assert.Equal(Color.green, GameObject.Find("IndicatorLeft").GetComponent<UISprite>().color);
 		UIEventListener.Get(input.Horn).Press(true);
-		Assert.True(Truck.Horn.isPlaying);
+		Assert.True(TestGame.Truck.Horn.isPlaying);
 		UIEventListener.Get(input.Horn).Press(false);
-		Assert.False(Truck.Horn.isPlaying);
+		Assert.False(TestGame.Truck.Horn.isPlaying);
 	}
 
 	[Fact]
 	public void W10_AConnectedGamepadTakesOverTheControls()
 	{
-		ToMenu(false);
+		TestGame.Start();
 		Input.SetJoystickNames("Gamepad");
-		Drive();
+		TestGame.Drive();
 		Assert.False(Shown("Steering"));
 		Assert.NotNull(GameObject.Find("__gamepad__"));
 		Input.SetButton("DirRight", true);
 		Engine.Run(0.1f);
 		Input.SetButton("DirRight", false);
-		Assert.True(Truck.IndicatorsRight[0].activeSelf);
+		Assert.True(TestGame.Truck.IndicatorsRight[0].activeSelf);
 	}
 
 	[Fact]
 	public void W11_LeavingSavesTheTruckAndTheContainersAndAnotherStartGoesOnFromThere()
 	{
-		Enter();
+		TestGame.Enter();
 		Trash(3);
-		At("Container5");
+		TestGame.At("Container5");
 		Tank.currentFuel = 123;
-		int mileage = Vehicle.Mileage;
+		int mileage = TestGame.Vehicle.Mileage;
 		Click("Exit");
 		Click("Yes", 2f);
 		Engine.Run(6f);
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name, StringComparer.OrdinalIgnoreCase);
-		Assert.StartsWith("1_-1", Vehicle.SpawnCell);
-		Assert.Equal(123f, Vehicle.Fuel, 0);
-		Assert.True(Vehicle.Mileage > mileage);
-		Assert.True(Data.Containers.Contains(3));
+		Assert.StartsWith("1_-1", TestGame.Vehicle.SpawnCell);
+		Assert.Equal(123f, TestGame.Vehicle.Fuel, 0);
+		Assert.True(TestGame.Vehicle.Mileage > mileage);
+		Assert.True(TestGame.Data.Containers.Contains(3));
 
-		ToMenu(true);
-		Drive();
+		TestGame.Start(true);
+		TestGame.Drive();
 		Assert.Equal("1_-1", IWPlayer.Instance.Cell.GetKey());
 		Assert.Equal(123f, Tank.currentFuel, 0);
 		Assert.False(Container(3).gameObject.activeSelf);
@@ -493,22 +408,22 @@ public class WorldTests
 	[Fact]
 	public void W12_NightLightsTheLampsAndRainFallsOnTheTruckOutsideOnly()
 	{
-		ToMenu(false);
-		Local.DayNightType = 2;
-		Drive();
+		TestGame.Start();
+		TestGame.Local.DayNightType = 2;
+		TestGame.Drive();
 		Assert.True(IWClimate.Instance.Night);
-		Assert.True(Truck.Headlights[0].enabled);
+		Assert.True(TestGame.Truck.Headlights[0].enabled);
 
-		GameObject screen = Truck.RainEffects[0];
+		GameObject screen = TestGame.Truck.RainEffects[0];
 		IWClimate.Instance.SwitchRain();
 		Engine.Run(0.1f);
 		Assert.True(screen.activeSelf);
 		Assert.True(Shown("Rain"));
 		// A street light lit by night as its cell comes near.
-		At("Container4");
+		TestGame.At("Container4");
 		Assert.True(IWManager.Instance.Cells["0_-2"].cell.GetComponentInChildren<IWStreetLight>().GetComponentInChildren<Light>().enabled);
-		At("DepotDoor");
-		At("DepotBay");
+		TestGame.At("DepotDoor");
+		TestGame.At("DepotBay");
 		Engine.Run(1f);
 		Assert.False(screen.activeSelf);
 		// Inside the depot it is noon.
@@ -518,7 +433,7 @@ public class WorldTests
 	[Fact]
 	public void Routes_GoToTheNearestDestinationFirstAndPassOverFilteredOnes()
 	{
-		Enter();
+		TestGame.Enter();
 		IWManager iw = IWManager.Instance;
 		IWPlayer p = IWPlayer.Instance;
 		IWManager.IWRouteData[] routes = iw.FindDestinationRoute(p.Cell, p.Waypoint, IWDestinationType.IWDestination2, 3);
@@ -543,9 +458,9 @@ public class WorldTests
 	[Fact]
 	public void Routes_NoneLeadFromARoadThatEndsNowhere()
 	{
-		ToMenu(false);
-		Vehicle.SpawnCell = "3_-2 West";
-		Drive();
+		TestGame.Start();
+		TestGame.Vehicle.SpawnCell = "3_-2 West";
+		TestGame.Drive();
 		IWPlayer p = IWPlayer.Instance;
 		Assert.Equal("3_-2", p.Cell.GetKey());
 		IWManager.IWRouteData[] routes = IWManager.Instance.FindDestinationRoute(p.Cell, p.Waypoint, IWDestinationType.IWDestination2, 3);
@@ -553,9 +468,9 @@ public class WorldTests
 		Assert.Equal(7, Container(7).Number);
 		Click("GPS");
 		Click("ToDepot");
-		Assert.True(Notified("Unable to find path to garbage depot!"));
+		Assert.True(TestGame.Notified("Unable to find path to garbage depot!"));
 		Click("GPS");
 		Click("ToFuel");
-		Assert.True(Notified("Unable to find path to fuel station!"));
+		Assert.True(TestGame.Notified("Unable to find path to fuel station!"));
 	}
 }
