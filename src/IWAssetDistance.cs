@@ -1,9 +1,7 @@
 /// <summary>
-/// How far an asset is drawn. Closest assets show whenever their cell is loaded; Far ones only at
-/// full asset quality (IWManager.AssetQuality 0).
+/// How far an asset is drawn. Closest assets show whenever their cell is loaded.
 /// </summary>
 public enum IWAssetDistance
 {
-    Closest,
-    Far
+    Closest
 }

@@ -65,7 +65,8 @@ public class IWManager : MonoBehaviour
     public IWAsset[] AssetPrefabs = new IWAsset[0];
     public GameObject ArrowPrefab;
     /// <summary>
-    /// 0 full quality; at 1 the Far assets are not shown.
+    /// The quality the game asks for; every asset here is of the closest draw distance, so all
+    /// show at any quality.
     /// </summary>
     public int AssetQuality = 0;
 
@@ -286,7 +287,7 @@ public class IWManager : MonoBehaviour
             IWAsset asset = ago.GetComponent<IWAsset>();
             cell.Assets.Add(asset);
             asset.DeSerializeCustom(ad.custom);
-            asset.Show(asset.DrawDistance == IWAssetDistance.Closest || AssetQuality == 0);
+            asset.Show(true);
         }
 
         foreach (IWDirection dir in Directions)

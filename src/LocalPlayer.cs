@@ -199,13 +199,11 @@ public class LocalPlayer
     public float MusicVolume
     {
         get { return _musicVolume; }
-        set { _musicVolume = value; }
     }
 
     public float SoundFxVolume
     {
         get { return _soundFxVolume; }
-        set { _soundFxVolume = value; }
     }
 
     /// <summary>
@@ -263,7 +261,6 @@ public class LocalPlayer
     public string Spawn
     {
         get { return _spawn; }
-        set { _spawn = value; }
     }
 
     #endregion
