@@ -136,11 +136,18 @@ public static class Host
 		return false;
 	}
 
+	/// <summary>
+	/// Drags the slider to the value and keeps the finger on it: the steering and the accelerator
+	/// stay there, and spring back to the middle only when let go.
+	/// </summary>
 	public static bool Slide(string name, float value)
 	{
 		foreach (UISlider s in VisibleOf<UISlider>()) {
 			if (string.Equals(s.name, name, StringComparison.OrdinalIgnoreCase)) {
 				s.value = value;
+				UIEventListener finger = s.GetComponent<UIEventListener>();
+				if (finger != null)
+					finger.Press(true);
 				return true;
 			}
 		}

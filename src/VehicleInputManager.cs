@@ -111,6 +111,7 @@ public class VehicleInputManager : MonoBehaviour {
 	bool _rainPaused;
 	bool _handbrake;
 	bool _cruise;
+	float _cruiseSpeed;
 	SSTools.CallbackArg _cruiseCallback;
 	bool _dirLeft;
 	bool _dirRight;
@@ -126,6 +127,8 @@ public class VehicleInputManager : MonoBehaviour {
 	/// Gear read from a saved state, -1 when none; Initialize puts it in the drivetrain.
 	/// </summary>
 	int _stateGear = -1;
+
+	GameMenuHelper _hud;
 
 	PressState _press = PressState.Idle;
 	IWTrashContainer _container;
@@ -289,6 +292,7 @@ public class VehicleInputManager : MonoBehaviour {
 		}
 
 		_input = input;
+		_hud = GameMenuHelper.Instance;
 
 		// A connected gamepad drives the truck; GTSGameManager makes it on its own object and
 		// switches the on-screen controls off, so only the gamepad is bound then.
@@ -319,17 +323,31 @@ public class VehicleInputManager : MonoBehaviour {
 		}
 
 		Drivetrain dt = Drivetrain;
-		UpdateTravel(dt);
+		UpdateTravel();
 
 		PlayerInput input = _gamepad != null ? _gamepad : _input;
 		float throttle, brake, steer, handbrake;
 		input.GetInput(out throttle, out brake, out steer, out handbrake);
+		// The sliders send braking as a negative throttle too.
+		throttle = Mathf.Max(throttle, 0);
 
-		// Braking ends the cruise control.
+		// Braking ends the cruise control; until then it pulls whenever below its speed.
 		if (_cruise && brake > 0) {
 			_cruise = false;
 			_cruiseCallback(_cruise);
 		}
+		if (_cruise && dt.velo < _cruiseSpeed) {
+			throttle = 1;
+		}
+		// An empty tank gives no pull.
+		if (GetFuelLevel() <= 0) {
+			throttle = 0;
+		}
+
+		dt.throttle = throttle;
+		dt.brake = brake;
+		dt.steer = steer;
+		dt.handbrake = _handbrake ? 1 : handbrake;
 
 		// Pulling away in a gear above first slips the clutch.
 		dt.burnClutch = throttle > 0 && dt.gear > dt.first && Mathf.Abs(_velocity) < 1f;
@@ -348,6 +366,11 @@ public class VehicleInputManager : MonoBehaviour {
 			input.SetGear(dt.gear);
 		}
 
+		_hud.Speed.text = Mathf.RoundToInt(dt.velo * 3.6f) + " km/h";
+		if (_tank != null) {
+			_hud.Fuel.fillAmount = _tank.currentFuel / _tank.tankCapacity;
+		}
+
 		if ((_dirLeft || _dirRight) && _blinkTime < Time.time) {
 			_blinkTime = Time.time + BLINK_TIME;
 			_blinkOn = !_blinkOn;
@@ -358,7 +381,7 @@ public class VehicleInputManager : MonoBehaviour {
 	/// <summary>
 	/// Counts the distance moved since the last frame as travel and burns fuel for it.
 	/// </summary>
-	void UpdateTravel(Drivetrain dt) {
+	void UpdateTravel() {
 		Vector3 pos = transform.position;
 		Vector3 delta = pos - _lastPosition;
 		_lastPosition = pos;
@@ -368,7 +391,6 @@ public class VehicleInputManager : MonoBehaviour {
 		if (Time.deltaTime > 0) {
 			_velocity = Vector3.Dot(delta, transform.forward) / Time.deltaTime;
 		}
-		dt.velo = Mathf.Abs(_velocity);
 
 		if (_tank != null && d > 0) {
 			float burn = Mathf.Min(d * _fuelRate, _tank.currentFuel);
@@ -451,11 +473,12 @@ public class VehicleInputManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Toggles the cruise control; the callback gets the new state now and when braking ends it.
+	/// Toggles the cruise control, which holds the speed it has now; the callback gets the new state now and when braking ends it.
 	/// </summary>
 	public void SetCruiseControl(SSTools.CallbackArg callback) {
 		_cruiseCallback = callback;
 		_cruise = !_cruise;
+		_cruiseSpeed = Drivetrain.velo;
 		_cruiseCallback(_cruise);
 	}
 

@@ -42,6 +42,39 @@ public class TruckTests
 	}
 
 	[Fact]
+	public void TheParkingBrakeHoldsCruiseKeepsItsSpeedUntilTheBrakeAndAnEmptyTankDoesNotPull()
+	{
+		TestGame.Enter(false, "Automatic");
+		TestGame.Click("Drive");
+		Drivetrain dt = TestGame.Truck.Drivetrain;
+		Transform truck = TestGame.Truck.transform;
+		Vector3 from = truck.position;
+		TestGame.Click("ParkingBrake");
+		Host.Slide("Accelerator", 1f);
+		Engine.Run(2f);
+		Assert.Equal(from, truck.position);
+
+		TestGame.Click("ParkingBrake", 2f);
+		float speed = dt.velo;
+		Assert.True(speed > 2f);
+		TestGame.Click("Cruise");
+		Host.Slide("Accelerator", 0.5f);
+		Engine.Run(5f);
+		Assert.InRange(dt.velo, speed - 0.5f, speed + 0.5f);
+		Host.Slide("Accelerator", 0f);
+		Engine.Run(2f);
+		Host.Slide("Accelerator", 0.5f);
+		Engine.Run(2f);
+		Assert.Equal(0f, dt.velo);
+
+		dt.fuelTanks[0].currentFuel = 0;
+		from = truck.position;
+		Host.Slide("Accelerator", 1f);
+		Engine.Run(2f);
+		Assert.Equal(from, truck.position);
+	}
+
+	[Fact]
 	public void TravelCountsButAWorldShiftAndAResetDoNot()
 	{
 		TestGame.Enter();

@@ -180,13 +180,14 @@ public class WorldTests
 		TestGame.At("FuelStation");
 		Tank.currentFuel = 150;
 		// Moving: the station asks to stop.
-		for (int i = 0; i < 5; i++) {
-			TestGame.Truck.transform.position += TestGame.Truck.transform.forward * 0.2f;
-			Engine.Frame(Host.FrameTime);
-		}
+		Host.Slide("Accelerator", 1f);
+		Engine.Run(1f);
 		Host.Click("Fuel");
 		Assert.True(TestGame.Notified("You have to Stop!"));
+		Assert.Equal(0.75f, GameObject.Find("FuelLevel").GetComponent<UISprite>().fillAmount, 2);
+		Host.Slide("Accelerator", 0f);
 		Engine.Run(0.5f);
+		Host.Slide("Accelerator", 0.5f);
 		Click("Fuel", 2f);
 		Assert.Equal("Fill up 50 litres", TestGame.Label("FuelAmount"));
 		Click("Pay", 2f);
@@ -329,6 +330,7 @@ public class WorldTests
 		Host.Slide("Steering", 1f);
 		input.GetInput(out throttle, out brake, out steer, out handbrake);
 		Assert.Equal(1f, steer);
+		UIEventListener.Get(input.SteerObject).Press(false);
 		Engine.Run(1f);
 		Assert.Equal(0.5f, input.Steering.value);
 
@@ -336,7 +338,6 @@ public class WorldTests
 		Click("Gear3");
 		Assert.Equal(dt.first + 2, dt.gear);
 		// Pulling away in third burns the clutch: its button flashes.
-		UIEventListener.Get(input.AccelObject).Press(true);
 		Host.Slide("Accelerator", 1f);
 		UILabel gear3 = GameObject.Find("Gear3/Label").GetComponent<UILabel>();
 		bool flashed = false;
@@ -345,9 +346,27 @@ public class WorldTests
 			flashed |= gear3.color == Color.red;
 		}
 		Assert.True(flashed);
-		UIEventListener.Get(input.AccelObject).Press(false);
+		Host.Slide("Accelerator", 0f);
+		Engine.Run(3f);
 		Click("Gear1");
 		Assert.Equal(dt.first, dt.gear);
+
+		// The accelerator drives forward in a forward gear and back in reverse; the HUD shows the speed.
+		Transform truck = TestGame.Truck.transform;
+		Vector3 from = truck.position;
+		Host.Slide("Accelerator", 1f);
+		Engine.Run(2f);
+		Assert.True(Vector3.Dot(truck.position - from, truck.forward) > 1f);
+		Assert.Matches("^[1-9][0-9]* km/h$", TestGame.Label("Speed"));
+		Host.Slide("Accelerator", 0f);
+		Engine.Run(2f);
+		Assert.Equal("0 km/h", TestGame.Label("Speed"));
+		Click("GearR");
+		from = truck.position;
+		Host.Slide("Accelerator", 1f);
+		Engine.Run(2f);
+		Assert.True(Vector3.Dot(truck.position - from, truck.forward) < -1f);
+		UIEventListener.Get(input.AccelObject).Press(false);
 
 		Click("IndicatorLeft");
 		Assert.True(TestGame.Truck.IndicatorsLeft[0].activeSelf);
