@@ -403,7 +403,7 @@ public class AccessorySheet : GTSMenuSheet
     {
         base.UpdateFunds();
 
-        if (_current)
+        if (_current && _current.Type == _type)
         {
             UpdateBuySellInfo(_current);
         }

@@ -193,6 +193,7 @@ public class GTSMenuSheet : MenuSheet
             _manager.Notification.Add((funds - _local.Funds).ToString() + " added!", true);
             _local.Funds = SSTools.GetDictInt("funds", r.Dict);
             _local.Token = SSTools.GetDictString("token", r.Dict);
+            _local.Save(_data);
             UpdateFunds();
         }
         else 

@@ -536,9 +536,12 @@ public class MenuGameManager : MonoBehaviour
             }
             _local.Save(_data);
 
-            // Assumes an offer button is still set; a later timer run may clear it first.
-            _currentOffer.gameObject.SetActive(false);
-            _currentOffer = null;
+            // A timer run may have cleared the offer button first.
+            if (_currentOffer != null)
+            {
+                _currentOffer.gameObject.SetActive(false);
+                _currentOffer = null;
+            }
             _offerTimer = vp_Timer.In(UnityEngine.Random.Range(50f, 120f), OnOfferTimer);
 
         }

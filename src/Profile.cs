@@ -8,7 +8,7 @@ public class Profile
 {
     int _id = -1;
     string _name;
-    string _uniqueId;
+    string _uniqueId = System.Guid.NewGuid().ToString();
     bool _saved;
     string _saveKey;
     int _statSerial;

@@ -114,7 +114,7 @@ public static class SSTools
     /// </summary>
     public static byte[] GetMD5(string text)
     {
-        return MD5.HashData(Encoding.UTF8.GetBytes(text));
+        return MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text));
     }
 
     public static string GetBase64(byte[] data)

@@ -273,6 +273,8 @@ public class GarageTests
 		for (int i = 0; i < types.Length; i++) {
 			TestGame.Click(types[i].ToString(), 2.5f);
 			Assert.Equal("Owned", BuyCaption());
+			// The standard one stays fitted, not the last type's choice.
+			Assert.Equal(0, TestGame.Vehicle.GetAccessory(types[i]));
 			TestGame.Click("Right");
 			// Browsing shows the accessory in the cab.
 			Assert.True(GameObject.Find(names[i]) != null);

@@ -175,6 +175,9 @@ public class MenuTests
 		Assert.Contains("/ad/", log);
 		Assert.Equal(700, TestGame.Local.Funds);
 		Assert.True(TestGame.Notified("200 added!"));
+		// They are kept in the save.
+		TestGame.Start(true);
+		Assert.Equal(700, TestGame.Local.Funds);
 
 		// The shop lists the store's products; buying one is declined by the store.
 		TestGame.Click("Shop", 2f);
@@ -204,6 +207,17 @@ public class MenuTests
 		Assert.Contains("/offer/", log);
 		Assert.Equal(700, TestGame.Local.Funds);
 		Assert.False(Shown("button OfferFunds"));
+
+		// One watched after its button timed out: offers go on.
+		for (int i = 0; i < 250 && !Shown("button OfferFunds"); i++)
+			Engine.Run(0.5f);
+		TestGame.Click("OfferFunds");
+		for (int i = 0; i < 70 && Shown("button OfferFunds"); i++)
+			Engine.Run(0.5f);
+		TestGame.Click("WatchOffer");
+		for (int i = 0; i < 250 && !Shown("button OfferFunds"); i++)
+			Engine.Run(0.5f);
+		Assert.True(Shown("button OfferFunds"));
 	}
 
 	[Fact]
@@ -368,10 +382,8 @@ public class MenuTests
 	public void M21_StatsAndTheSaveGoToTheServerAndANewerServerSaveIsFetched()
 	{
 		TestGame.Start();
-		// A run's stats: sent when the menu is entered again. The offline server gives a new
-		// profile no unique id, without which no stats are sent; a server that does gives one.
-		TestGame.Local.ActiveProfile.UniqueId = "unique";
-		TestGame.Local.ActiveProfile.AddStats();
+		// A run's stats: sent when the menu is entered again.
+		TestGame.Local.ActiveProfile.AddStats().Distance = 2000;
 		string log = TestGame.Requests(() => TestGame.Load("Menu", 3f));
 		Assert.Contains("/stats/", log);
 		Assert.Null(TestGame.Local.ActiveProfile.GetNextStats());
@@ -384,5 +396,7 @@ public class MenuTests
 		log = TestGame.Requests(TestGame.ToMenu);
 		Assert.Contains("/getsave/", log);
 		Assert.Equal("savekey", TestGame.Local.ActiveProfile.SaveKey);
+		// The run's distance is the vehicle's mileage on the server.
+		Assert.Equal(2000, TestGame.Vehicle.Mileage);
 	}
 }

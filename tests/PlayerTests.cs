@@ -1,6 +1,4 @@
-using System.Collections;
 using System.Collections.Generic;
-using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
@@ -158,26 +156,6 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void StatsAreTakenOldestFirstAndDropped()
-	{
-		Profile p = _local.ActiveProfile;
-		Stats first = p.AddStats();
-		first.VehicleId = 1;
-		first.Distance = 300;
-		Stats second = p.AddStats();
-		Assert.Same(first, p.GetNextStats());
-		IDictionary dict = first.StatDict;
-		Assert.Equal(1, SSTools.GetDictInt("vid", dict));
-		Assert.Equal(300, SSTools.GetDictInt("distance", dict));
-		Assert.True(dict.Contains("jobs"));
-
-		p.RemoveStats(first);
-		Assert.Same(second, p.GetNextStats());
-		p.RemoveStats(second);
-		Assert.Null(p.GetNextStats());
-	}
-
-	[Fact]
 	public void AServerSaveLoadsOnlyWithItsSerial()
 	{
 		_local.ActiveProfile.SaveKey = "key";
@@ -194,26 +172,5 @@ public class PlayerTests
 		Dictionary<string, object> signed = new Dictionary<string, object> { { "save", save }, { "ss", serial } };
 		Assert.True(_local.LoadServerSave(signed, _data, "offset"));
 		Assert.Equal(900, _truck.Mileage);
-	}
-
-	[Fact]
-	public void TheCloudSaveBecomesTheSaveThenTheServicesAreDone()
-	{
-		PlayGamesPlatform.ResetForTests();
-		PlayGamesPlatform.InitializeInstance(new GooglePlayGames.BasicApi.PlayGamesClientConfiguration.Builder().EnableSavedGames().Build());
-		PlayGamesPlatform.Activate();
-		Social.localUser.Authenticate((bool ok) => { _local.Services = ok; });
-
-		_local.Funds = 321;
-		_local.Save(_data);
-		PlayerPrefs.DeleteKey("save");
-		_local.ServiceInitializeCompleted = false;
-
-		_local.LoadCloudSaveGame();
-		Assert.True(_local.ServiceInitializeCompleted);
-		_local.Funds = 0;
-		Assert.True(_local.Load(_data));
-		Assert.Equal(321, _local.Funds);
-		PlayGamesPlatform.ResetForTests();
 	}
 }

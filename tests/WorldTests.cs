@@ -465,7 +465,7 @@ public class WorldTests
 		Assert.Equal("3_-2", p.Cell.GetKey());
 		IWManager.IWRouteData[] routes = IWManager.Instance.FindDestinationRoute(p.Cell, p.Waypoint, IWDestinationType.IWDestination2, 3);
 		Assert.Single(routes);
-		Assert.Equal(7, Container(7).Number);
+		Assert.Equal(7, (int)(long)((System.Collections.IList)routes[0].destination.Data.custom)[0]);
 		Click("GPS");
 		Click("ToDepot");
 		Assert.True(TestGame.Notified("Unable to find path to garbage depot!"));
