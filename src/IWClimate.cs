@@ -58,6 +58,21 @@ public class IWClimate : MonoBehaviour
         _instance = this;
     }
 
+    /// <summary>
+    /// The game enables the climate once it has set the time: the lamps placed before read it again.
+    /// </summary>
+    void OnEnable()
+    {
+        if (IWManager.Instance)
+        {
+            foreach (IWStreetLight s in IWManager.Instance.GetComponentsInChildren<IWStreetLight>())
+            {
+                s.enabled = false;
+                s.enabled = true;
+            }
+        }
+    }
+
     void Start()
     {
         _rainTimer = Random.Range(MinRainTime, MaxRainTime);

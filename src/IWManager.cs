@@ -87,6 +87,7 @@ public class IWManager : MonoBehaviour
     TrafficWaypoint _entryWaypoint;
     IWPlayer _player;
     IWRouteData _route;
+    bool _followRoute;
 
     public static IWManager Instance
     {
@@ -206,6 +207,12 @@ public class IWManager : MonoBehaviour
             IWCellData cd;
             if (_cells.TryGetValue(gx + "_" + gy, out cd))
                 EnterCell(cd, gx - _currentCell.X, gy - _currentCell.Y);
+        }
+
+        if (_followRoute)
+        {
+            _followRoute = false;
+            FollowRoute(_currentCell);
         }
 
         // Neighbours released while the cell was disabled come back once it is enabled again.
@@ -497,16 +504,15 @@ public class IWManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Follows the route: shows its arrows, tells the target once its cell is loaded and raises the
-    /// progress as the player crosses cells.
+    /// Follows the route from the next Update, after the caller's own work on it: shows its arrows,
+    /// tells the target once its cell is loaded and raises the progress as the player crosses cells.
     /// </summary>
     public void SetRoute(IWRouteData rd)
     {
         HideDirectionArrows();
         _route = rd;
         ResolveDestination();
-        if (_currentCell != null)
-            FollowRoute(_currentCell);
+        _followRoute = true;
     }
 
     void ResolveDestination()
@@ -546,6 +552,7 @@ public class IWManager : MonoBehaviour
                 _route = null;
                 return;
             }
+            HideDirectionArrows();
             _route.path = rd.path;
             idx = 0;
         }

@@ -3,8 +3,8 @@ using UnityEngine;
 public class IWStreetLight : IWAsset
 {
     /// <summary>
-    /// Light state is set only on enable from the climate's Night flag; lights do not follow later
-    /// day and night changes.
+    /// Light state is set on enable from the climate's Night flag, and again when the climate is
+    /// enabled once the game has set the time; lights do not follow later day and night changes.
     /// </summary>
     void OnEnable()
     {

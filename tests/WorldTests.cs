@@ -155,8 +155,6 @@ public class WorldTests
 	public void W4_GPSShowsTheRouteWithArrowsAndItsDistance()
 	{
 		TestGame.Enter();
-		// At spawn the truck is routed to the nearest container.
-		Assert.True(Shown("RouteDistance"));
 		Click("GPS");
 		Click("ToDepot");
 		Assert.Equal("18km", TestGame.Label("RouteDistance"));
@@ -472,5 +470,24 @@ public class WorldTests
 		Click("GPS");
 		Click("ToFuel");
 		Assert.True(TestGame.Notified("Unable to find path to fuel station!"));
+	}
+
+	[Fact]
+	public void Routes_AReRouteHidesTheOldArrowsARouteReachedAtSpawnLeavesNoDistanceAndSpawnLampsSeeTheNight()
+	{
+		TestGame.Start();
+		TestGame.Local.DayNightType = 2;
+		TestGame.Drive();
+		foreach (string key in new string[] { "0_0", "0_1", "1_-1" })
+			Assert.True(IWManager.Instance.Cells[key].cell.GetComponentInChildren<IWStreetLight>().GetComponentInChildren<Light>().enabled);
+		// The nearest container is in the spawn cell: its route is reached at once.
+		Assert.False(Shown("RouteDistance"));
+
+		// The way to the depot runs east by 0_0 and 1_0; south by 0_-1 the truck is re-routed.
+		Click("GPS");
+		Click("ToDepot");
+		TestGame.At("Container4");
+		Assert.False(IWManager.Instance.Cells["0_0"].cell.transform.Find("DirectionArrow").gameObject.activeSelf);
+		Assert.False(IWManager.Instance.Cells["1_0"].cell.transform.Find("DirectionArrow").gameObject.activeSelf);
 	}
 }
