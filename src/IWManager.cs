@@ -210,10 +210,7 @@ public class IWManager : MonoBehaviour
         }
 
         if (_followRoute)
-        {
-            _followRoute = false;
             FollowRoute(_currentCell);
-        }
 
         // Neighbours released while the cell was disabled come back once it is enabled again.
         if (_currentCell.enabled)
@@ -530,6 +527,7 @@ public class IWManager : MonoBehaviour
 
     void FollowRoute(IWCell cell)
     {
+        _followRoute = false;
         if (_route == null)
             return;
 

@@ -473,7 +473,8 @@ public class VehicleInputManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Toggles the cruise control, which holds the speed it has now; the callback gets the new state now and when braking ends it.
+	/// Toggles the cruise control, which holds the speed it has now; the callback gets the new state
+	/// now and when braking ends it.
 	/// </summary>
 	public void SetCruiseControl(SSTools.CallbackArg callback) {
 		_cruiseCallback = callback;
