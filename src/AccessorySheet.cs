@@ -316,7 +316,7 @@ public class AccessorySheet : GTSMenuSheet
 
             // The item is fitted and saved only if it is still the one selected when the reply
             // arrives.
-            if (_current == p)
+            if (p && _current == p)
             {
                 _vehicle.SetAccessory(_type, _current.ID);
 
@@ -325,17 +325,20 @@ public class AccessorySheet : GTSMenuSheet
                 UpdateBuySellInfo(p);
             }
 
-            _manager.Notification.Add("You bought '" + p.Name + "'", true);
+            if (p)
+                _manager.Notification.Add("You bought '" + p.Name + "'", true);
 
             UpdateFunds();
         }
         else if (r.Error == "errNoFunds")
         {
             _manager.Notification.Add("Not enough funds!", false);
+            UpdateBuySellInfo(_current);
         }
         else
         {
             _manager.Notification.Add("Transaction failed, please try again later!", false);
+            UpdateBuySellInfo(_current);
         }
     }
 

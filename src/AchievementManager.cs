@@ -5,8 +5,8 @@ using GooglePlayGames;
 public class AchievementManager
 {
     /// <summary>
-    /// Maps each progress key to the still-locked achievements listening on it. An achievement with
-    /// two keys sits in two lists.
+    /// Maps each progress key to the achievements listening on it, each still locked when it was
+    /// listed. An achievement with two keys sits in two lists.
     /// </summary>
     Dictionary<string, BetterList<Achievement>> _as = new Dictionary<string, BetterList<Achievement>>();
     List<string> _unlocked = new List<string>(); 
@@ -148,11 +148,11 @@ public class AchievementManager
             BetterList<Achievement> lst = _as[key];
             for (int i = 0; i < lst.Count; ++i)
             {
+                bool unlocked = lst[i].Unlocked;
                 lst[i].Report(key, args);
-                // The callback fires for every listed achievement that is unlocked after this
-                // report. Such entries stay listed, so it is not limited to the moment of
-                // unlocking.
-                if (_unlockCallback != null && lst[i].Unlocked)
+                // The callback fires only for an achievement that this report unlocked; unlocked
+                // entries stay listed.
+                if (_unlockCallback != null && !unlocked && lst[i].Unlocked)
                     _unlockCallback(lst[i]);
             }
         }

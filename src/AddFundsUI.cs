@@ -89,8 +89,7 @@ public class AddFundsUI : MonoBehaviour
 
         gameObject.SetActive(true);
 
-        // The text offers the ad reward only when the value is positive, but the button enable
-        // follows only the ads flag.
+        // The ad reward is offered, and its button enabled, only when the value is positive.
         if (ads && adValue > 0)
         {
             AdsLbl.text = "View ad to receive $" + adValue.ToString() + "!";
@@ -102,7 +101,7 @@ public class AddFundsUI : MonoBehaviour
 
         UIButton b = AdsLbl.GetComponentInParent<UIButton>();
 
-        b.isEnabled = ads;
+        b.isEnabled = ads && adValue > 0;
 
         foreach (GameObject go in BuyFundsBtn)
         {

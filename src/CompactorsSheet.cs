@@ -104,7 +104,9 @@ public class CompactorsSheet : GTSMenuSheet
         {
             Tag t = go.GetComponent<Tag>();
 
-            UpdateButtonSprite(go, t.ObjectValue as CompactorProperties);
+            // A disabled button holds no compactor of this vehicle.
+            if (go.GetComponent<UIButton>().isEnabled)
+                UpdateButtonSprite(go, t.ObjectValue as CompactorProperties);
         }
     }
 
@@ -255,10 +257,12 @@ public class CompactorsSheet : GTSMenuSheet
         else if (r.Error == "errNoFunds")
         {
             _manager.Notification.Add("Not enough funds!", false);
+            UpdateBuySellInfo(_current);
         }
         else
         {
             _manager.Notification.Add("Transaction failed, please try again later!", false);
+            UpdateBuySellInfo(_current);
         }
     }
 

@@ -120,18 +120,16 @@ public class DepotConfigurator : MonoBehaviour {
 	}
 
 	void Update() {
-		// Steps towards the target volume each frame until it is reached, then clamps so it never
-		// overshoots.
+		// Steps towards the target volume by one unit a second until it is reached, then clamps so
+		// it never overshoots.
 		if (_sfxcurvolume != _sfxvolume) {
 			if (_sfxcurvolume < _sfxvolume) {
-				// The step grows with Time.time, so later in a session the fade becomes nearly
-				// instant.
-				_sfxcurvolume += Time.time * _sfxvolume / 1000;
+				_sfxcurvolume += Time.deltaTime;
 				if (_sfxcurvolume > _sfxvolume)
 					_sfxcurvolume = _sfxvolume;
 				ApplyVolume(_sfxcurvolume);
 			} else {
-				_sfxcurvolume -= Time.time * _sfxvolume / 1000;
+				_sfxcurvolume -= Time.deltaTime;
 				if (_sfxcurvolume < _sfxvolume)
 					_sfxcurvolume = _sfxvolume;
 				ApplyVolume(_sfxcurvolume);

@@ -259,6 +259,7 @@ public class DepotSheet : GTSMenuSheet
             {
                 _manager.Notification.Add("Transaction failed, please try again later!", false);
             }
+            UpdateBuySellInfo(_current);
         }
     }
 

@@ -240,12 +240,12 @@ public class HydraulicsSheet : GTSMenuSheet
             p.Owned = true;
             AchievementManager.Instance.AddProgress("hydraulics", 1);
 
+            _local.Save(_data);
             if (_current == p)
             {
-                _local.Save(_data);
                 UpdateBuySellInfo(_current);
-                UpdateUpgradeButtons();
             }
+            UpdateUpgradeButtons();
 
             _manager.Notification.Add("You bought '" + p.Name + "'", true);
             UpdateFunds();
@@ -260,6 +260,7 @@ public class HydraulicsSheet : GTSMenuSheet
             {
                 _manager.Notification.Add("Transaction failed, please try again later!", false);
             }
+            UpdateBuySellInfo(_current);
         }
 
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using static SSTools;
 
 /// <summary>
-/// Rewarded video provider. Event handlers are attached in the constructor, so each instance adds
+/// Rewarded video and offerwall provider. Event handlers are attached in the constructor, so each instance adds
 /// another set of subscriptions.
 /// </summary>
 public class IronSourceAd:AdOffers
@@ -32,6 +32,12 @@ public class IronSourceAd:AdOffers
             RewardedVideoAdRewardedEvent;       
         IronSourceEvents.onRewardedVideoAdShowFailedEvent += 
             RewardedVideoAdShowFailedEvent;     
+        IronSourceEvents.onOfferwallAvailableEvent += OfferwallAvailableEvent;
+        IronSourceEvents.onOfferwallOpenedEvent += OfferwallOpenedEvent;
+        IronSourceEvents.onOfferwallShowFailedEvent += OfferwallShowFailedEvent;
+        IronSourceEvents.onOfferwallAdCreditedEvent += OfferwallAdCreditedEvent;
+        IronSourceEvents.onGetOfferwallCreditsFailedEvent += GetOfferwallCreditsFailedEvent;
+        IronSourceEvents.onOfferwallClosedEvent += OfferwallClosedEvent;
     }
 
     public bool IsVideoOpen()
@@ -50,7 +56,7 @@ public class IronSourceAd:AdOffers
             IronSource.Agent.setUserId(userid);
             
             IronSource.Agent.init ("YOUR_IRONSOURCE_APP_KEY",
-                    IronSourceAdUnits.REWARDED_VIDEO);
+                    IronSourceAdUnits.REWARDED_VIDEO, IronSourceAdUnits.OFFERWALL);
             _init = true;
         }
     }

@@ -29,8 +29,7 @@ public class LCDEngine : MonoBehaviour
         else
         {
             Name.text = "-";
-            // The empty state shows a kw placeholder while the filled one shows HP.
-            Power.text = "-kw";
+            Power.text = "-HP";
             Torque.text = "-Nm";
             ShiftTime.text = "Shift time -s";
             FuelConsumption.text = "-L/100km";

@@ -263,10 +263,12 @@ public class PaintsSheet : GTSMenuSheet
 		else if (r.Error == "errNoFunds")
 		{
 			_manager.Notification.Add("Not enough funds!", false);
+			UpdateBuySellInfo(_current);
 		}
 		else
 		{
 			_manager.Notification.Add("Transaction failed, please try again later!", false);
+			UpdateBuySellInfo(_current);
 		}
 	}
 

@@ -42,14 +42,15 @@ public class ProgressScroller : MonoBehaviour {
 	public void PlayProgress(Callback completed = null) {
 		
 		Init();
+		if(_timer != null) _timer.Cancel();
 		_onCompleted = completed;
 		
 		int value = ValueEnd - ValueBegin;
 		int steps = Mathf.RoundToInt(Duration/StepDuration);
 		_tws.duration = StepDuration;
-		// The step size fits the count into Duration, e.g. 0..1000 over 5s/0.25s is 20 steps of
-		// 50; it is at least 1.
-		_step = Mathf.Clamp(Mathf.CeilToInt((float)value/(float)steps),1,int.MaxValue);
+		// The step size fits the count into Duration, e.g. 0..1000 or 1000..0 over 5s/0.25s is 20
+		// steps of 50; it is at least 1.
+		_step = Mathf.Clamp(Mathf.CeilToInt((float)Mathf.Abs(value)/(float)steps),1,int.MaxValue);
 		
 		if(value < 0) {
 			_step = -_step;
@@ -57,10 +58,12 @@ public class ProgressScroller : MonoBehaviour {
 		
 		_current = ValueBegin;
 		
-		// When the values are equal there are no steps, so the final value is shown straight away.
+		// When the values are equal there are no steps, so the final value is shown and the count
+		// completes straight away.
 		int count = Mathf.CeilToInt((float)value/(float)_step);
 		if(count == 0) {
 			ActiveValue.text = ((ShowSign ? (_current >= 0 ? "+" : string.Empty) : string.Empty ) + _current.ToString());
+			if(_onCompleted != null) _onCompleted();
 		}else {
 			_timer = vp_Timer.In(StepDuration, OnStepCompleted, count, StepDuration);
 		}
@@ -68,9 +71,8 @@ public class ProgressScroller : MonoBehaviour {
 	
 	private void OnStepCompleted() {
 		_current += _step;
-		// Clamps only upward; a descending count can go below ValueEnd and then never calls the
-		// completion callback.
-		if(_current > ValueEnd) {
+		// Clamps at ValueEnd in the direction of the count.
+		if(_step > 0 ? _current > ValueEnd : _current < ValueEnd) {
 			_current = ValueEnd;
 		}
 		ActiveValue.text = ((ShowSign ? (_current >= 0 ? "+" : string.Empty) : string.Empty ) + _current.ToString());
@@ -80,8 +82,10 @@ public class ProgressScroller : MonoBehaviour {
 		_tws.PlayForward();
 		
 		if(_current == ValueEnd && _onCompleted != null) {
-			_onCompleted();
+			// Cleared first: the callback may start the next count with a callback of its own.
+			Callback completed = _onCompleted;
 			_onCompleted = null;
+			completed();
 		}
 	}
 	

@@ -138,8 +138,9 @@ public class RewardUI : MonoBehaviour {
 			_admoney = 0;
 			_animDone = false;
 			Reward.PlayProgress(OnRewardCompleted);
+		}else {
+			_animDone = true;
 		}
-		_animDone = true;
 		
 	}
 }

@@ -204,8 +204,7 @@ public class UpgradeSheet : GTSMenuSheet
 			return;
 		}
 
-		// Stays disabled until the reply arrives; UpdateBuySellInfo sets it again on success or a
-		// later funds update.
+		// Stays disabled until the reply arrives; UpdateBuySellInfo then sets it again.
 		BuySellBtn.isEnabled = false;
 
 		Dictionary<string, object> pars = new Dictionary<string, object>();
@@ -244,6 +243,7 @@ public class UpgradeSheet : GTSMenuSheet
 				_manager.Notification.Add("Not enough funds!", false);
 			else
 				_manager.Notification.Add("Transaction failed, please try again later!", false);
+			UpdateBuySellInfo(_current);
 		}
 	}
 

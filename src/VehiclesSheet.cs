@@ -206,6 +206,7 @@ public class VehiclesSheet : GTSMenuSheet
 				_manager.Notification.Add("Not enough funds!", false);
 			else
 				_manager.Notification.Add("Transaction failed, please try again later!", false);
+			UpdateBuySellInfo(_current);
 		}
 	}
 

@@ -195,6 +195,18 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheOfferwallIsReadyOnceInitialisedAndReportsItsEnd()
+	{
+		IronSource.ResetForTests();
+		IronSourceAd ad = new IronSourceAd();
+		ad.Initialize("player");
+		Assert.True(ad.IsWallReady());
+		bool ended = false;
+		ad.ShowWall(credits => ended = true);
+		Assert.True(ended);
+	}
+
+	[Fact]
 	public void M14_AnOfferAdGivesFunds()
 	{
 		TestGame.Start();
@@ -354,11 +366,14 @@ public class MenuTests
 	{
 		TestGame.Start();
 		AudioSource music = MenuGameManager.Instance.GetComponent<AudioSource>();
+		AudioSource depot = GameObject.Find("DepotAmbience").GetComponent<AudioSource>();
 		Assert.Equal(TestGame.Local.MusicVolume, music.volume);
+		Assert.True(depot.volume > 0f);
 		TestGame.Click("Exit", 1.5f);
 		Assert.False(Application.QuitRequested);
 		Engine.Run(1f);
 		Assert.Equal(0f, music.volume);
+		Assert.Equal(0f, depot.volume);
 		Assert.True(Application.QuitRequested);
 	}
 

@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The parts the scenes hold that run on their own: the reverse lights, the depot grapples, the
-/// ragdoll of the world's character. (The beacons are switched in WorldTests W9, the press in W2.)
+/// reward counter, the ragdoll of the world's character. (The beacons are switched in WorldTests
+/// W9, the press in W2.)
 /// </summary>
 [Collection("engine")]
 public class PartsTests
@@ -45,6 +46,33 @@ public class PartsTests
 			Engine.Frame(1f / 30);
 		Assert.False(grapple.LoadedGrapple.activeSelf);
 		Assert.True(grapple.EmptyGrapple.activeSelf);
+	}
+
+	[Fact]
+	public void TheRewardCounterCountsEitherWayAndCountsTheAdMoneyOnFromItsEnd()
+	{
+		TestGame.Enter();
+		RewardUI reward = GameObject.Find("HUD").GetComponent<GameMenuHelper>().Reward;
+		// A zero reward is counted at once, so the ad money counts on from it.
+		reward.Show(100, true, 0, 10, 5, 0, "jobs", 0, 1, null, null);
+		reward.UpdateAdStatus(true, 100, true);
+		Engine.Run(1f);
+		Assert.InRange(int.Parse(reward.Reward.ActiveValue.text), 1, 99);
+		// More ad money waits for the running count to end.
+		reward.UpdateAdStatus(true, 100, true);
+		Engine.Run(0.3f);
+		Assert.InRange(int.Parse(reward.Reward.ActiveValue.text), 1, 99);
+		Engine.Run(10f);
+		Assert.Equal("200", reward.Reward.ActiveValue.text);
+
+		// A count down takes the same time as a count up.
+		bool done = false;
+		reward.Mileage.ValueBegin = 100;
+		reward.Mileage.ValueEnd = 0;
+		reward.Mileage.PlayProgress(() => done = true);
+		Engine.Run(5.5f);
+		Assert.Equal("0", reward.Mileage.ActiveValue.text);
+		Assert.True(done);
 	}
 
 	[Fact]

@@ -44,8 +44,14 @@ public class AchievementTests
 		Achievement first = new Achievement_One();
 		Assert.False(am.IsAchievementUnlocked(first));
 
+		int unlocks = 0;
+		am.UnlockCallback = a => unlocks++;
 		am.AddProgress("containers", 1);
 		Assert.True(am.IsAchievementUnlocked(first));
+		// Later progress on the key does not announce the unlock again.
+		am.AddProgress("containers", 1);
+		am.UnlockCallback = null;
+		Assert.Equal(1, unlocks);
 
 		string saved = MiniJSONSS.Json.Serialize(am.Serialize());
 		am.Clear();

@@ -1,16 +1,16 @@
 // Stand-in for the IronSource SDK's IronSource agent (library not available here).
-using UnityEngine;
 
 /// <summary>
-/// The mediation agent: a rewarded video is available once init names that ad unit, and a shown
-/// video plays to the end at once, raising the SDK's events in their order: opened, started,
-/// ended, rewarded, closed.
+/// The mediation agent: a rewarded video or the offerwall is available once init names that ad
+/// unit. A shown video plays to the end at once, raising the SDK's events in their order: opened,
+/// started, ended, rewarded, closed; a shown offerwall opens and closes, no offer done.
 /// </summary>
 public class IronSource
 {
     static IronSource _agent;
 
     bool _rewardedVideo;
+    bool _offerwall;
 
     public static IronSource Agent
     {
@@ -34,6 +34,11 @@ public class IronSource
             {
                 _rewardedVideo = true;
                 IronSourceEvents.RewardedVideoAvailabilityChanged(true);
+            }
+            if (unit == IronSourceAdUnits.OFFERWALL && !_offerwall)
+            {
+                _offerwall = true;
+                IronSourceEvents.OfferwallAvailable(true);
             }
         }
     }
@@ -70,12 +75,15 @@ public class IronSource
     {
     }
 
-    /// <summary>
-    /// init never names the offerwall unit, so there is no wall to show.
-    /// </summary>
     public void showOfferwall()
     {
-        Debug.Log("IronSource: offerwall not initialized");
+        if (!_offerwall)
+        {
+            IronSourceEvents.OfferwallShowFailed(new IronSourceError("Offerwall not initialized"));
+            return;
+        }
+        IronSourceEvents.OfferwallOpened();
+        IronSourceEvents.OfferwallClosed();
     }
 
     /// <summary>

@@ -2,4 +2,5 @@
 public class IronSourceAdUnits
 {
     public const string REWARDED_VIDEO = "rewardedvideo";
+    public const string OFFERWALL = "offerwall";
 }

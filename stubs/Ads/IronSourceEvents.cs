@@ -1,5 +1,6 @@
 // Stand-in for the IronSource SDK's IronSourceEvents (library not available here).
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// The SDK's static events; the agent raises them.
@@ -13,6 +14,12 @@ public class IronSourceEvents
     public static event Action onRewardedVideoAdEndedEvent;
     public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
     public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
+    public static event Action<bool> onOfferwallAvailableEvent;
+    public static event Action onOfferwallOpenedEvent;
+    public static event Action<IronSourceError> onOfferwallShowFailedEvent;
+    public static event Action<Dictionary<string, object>> onOfferwallAdCreditedEvent;
+    public static event Action<IronSourceError> onGetOfferwallCreditsFailedEvent;
+    public static event Action onOfferwallClosedEvent;
 
     internal static void RewardedVideoAdOpened()
     {
@@ -56,6 +63,30 @@ public class IronSourceEvents
             onRewardedVideoAdShowFailedEvent(error);
     }
 
+    internal static void OfferwallAvailable(bool available)
+    {
+        if (onOfferwallAvailableEvent != null)
+            onOfferwallAvailableEvent(available);
+    }
+
+    internal static void OfferwallOpened()
+    {
+        if (onOfferwallOpenedEvent != null)
+            onOfferwallOpenedEvent();
+    }
+
+    internal static void OfferwallShowFailed(IronSourceError error)
+    {
+        if (onOfferwallShowFailedEvent != null)
+            onOfferwallShowFailedEvent(error);
+    }
+
+    internal static void OfferwallClosed()
+    {
+        if (onOfferwallClosedEvent != null)
+            onOfferwallClosedEvent();
+    }
+
     internal static void Clear()
     {
         onRewardedVideoAdOpenedEvent = null;
@@ -65,5 +96,11 @@ public class IronSourceEvents
         onRewardedVideoAdEndedEvent = null;
         onRewardedVideoAdRewardedEvent = null;
         onRewardedVideoAdShowFailedEvent = null;
+        onOfferwallAvailableEvent = null;
+        onOfferwallOpenedEvent = null;
+        onOfferwallShowFailedEvent = null;
+        onOfferwallAdCreditedEvent = null;
+        onGetOfferwallCreditsFailedEvent = null;
+        onOfferwallClosedEvent = null;
     }
 }
