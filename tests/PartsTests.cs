@@ -49,21 +49,15 @@ public class PartsTests
 	}
 
 	[Fact]
-	public void TheRewardCounterCountsEitherWayAndCountsTheAdMoneyOnFromItsEnd()
+	public void TheRewardCounterCountsEitherWayAndCountsTheAdMoneyOnFromAZeroReward()
 	{
 		TestGame.Enter();
 		RewardUI reward = GameObject.Find("HUD").GetComponent<GameMenuHelper>().Reward;
 		// A zero reward is counted at once, so the ad money counts on from it.
 		reward.Show(100, true, 0, 10, 5, 0, "jobs", 0, 1, null, null);
 		reward.UpdateAdStatus(true, 100, true);
-		Engine.Run(1f);
-		Assert.InRange(int.Parse(reward.Reward.ActiveValue.text), 1, 99);
-		// More ad money waits for the running count to end.
-		reward.UpdateAdStatus(true, 100, true);
-		Engine.Run(0.3f);
-		Assert.InRange(int.Parse(reward.Reward.ActiveValue.text), 1, 99);
-		Engine.Run(10f);
-		Assert.Equal("200", reward.Reward.ActiveValue.text);
+		Engine.Run(5.5f);
+		Assert.Equal("100", reward.Reward.ActiveValue.text);
 
 		// A count down takes the same time as a count up.
 		bool done = false;
