@@ -97,12 +97,13 @@ public class IWTollGate : IWAsset
     }
 
     /// <summary>
-    /// Resets the gate closed with the collider on. Only the player counter is reset; the NPC count
-    /// carries over.
+    /// Resets the gate closed with the collider on, and both counters, since exits are missed while
+    /// the object is inactive.
     /// </summary>
     void OnDisable()
     {
         _counter = 0;
+        _npccounter = 0;
         if (_tw)
         {
             _tw.ResetToBeginning();

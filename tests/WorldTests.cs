@@ -228,6 +228,20 @@ public class WorldTests
 		Click("Ad", 2f);
 		Assert.False(ferry.GateCollider.enabled);
 		Assert.True(TestGame.Vehicle.Ticket);
+
+		// A car still at the toll gate when it is hidden (as the depot hides its cell's assets)
+		// leaves unseen: the next car opens the gate again.
+		SimpleTraffic car = TrafficSystem.Instance().Cars[0];
+		car.enabled = false;
+		car.transform.position = gate.transform.position;
+		Engine.Run(0.1f);
+		gate.Show(false);
+		car.transform.position += Vector3.up * 50f;
+		Engine.Run(0.1f);
+		gate.Show(true);
+		car.transform.position = gate.transform.position;
+		Engine.Run(0.1f);
+		Assert.False(gate.GateCollider.enabled);
 	}
 
 	[Fact]
