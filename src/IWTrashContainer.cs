@@ -113,7 +113,6 @@ public class IWTrashContainer : IWAsset
     /// </summary>
     public void ResetContainer()
     {
-        _count = 0;
         Flys.SetActive(false);
         _flyprobability = 0.1f;
         ContainerLid.isKinematic = true;

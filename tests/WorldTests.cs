@@ -113,6 +113,10 @@ public class WorldTests
 		states[3].RefillTime = SSTools.Seconds() - 1;
 		Engine.Run(1.5f);
 		Assert.Equal(7, ActiveIcons());
+		// Left and come back to, it is offered again.
+		TestGame.At("Container5");
+		TestGame.At("Container3");
+		Assert.True(Shown("Trash"));
 
 		// A truck that one more container fills is sent to the depot.
 		TestGame.Vehicle.Prefab.GetComponent<VehicleInputManager>().GetCompactor(TestGame.Vehicle.ActiveCompactor).Capacity = TestGame.Vehicle.Garbage + 50;
