@@ -1586,6 +1586,20 @@ public class GTSGameManager : CarGameManager
         });
       }
     }
+    else
+    {
+      // A refused load gives the truck back with the container in its place.
+      IWTrashContainer tc = r.Context as IWTrashContainer;
+      OverlayManager.Instance.DoCycle(delegate() {
+        _vim.enabled = true;
+        tc.ResetContainer();
+        _vim.OnCompactorEndTransition();
+      }, delegate() {
+        if (TrafficSystem.Instance() != null)
+          TrafficSystem.Instance().Resume();
+        HandleResponseError(r);
+      });
+    }
   }
 
   public void EnableUnloadControls(bool enable)
@@ -1630,6 +1644,15 @@ public class GTSGameManager : CarGameManager
           UpdateGarbageAmount(vp);
         });
       }
+    }
+    else
+    {
+      OverlayManager.Instance.DoCycle(delegate() {
+        _vim.enabled = true;
+        _vim.OnUnloadEndTransition();
+      }, delegate() {
+        HandleResponseError(r);
+      });
     }
   }
 

@@ -118,6 +118,14 @@ public class WorldTests
 		TestGame.At("Container3");
 		Assert.True(Shown("Trash"));
 
+		// A load the server refuses (it knows the truck no more) gives the truck back and says so.
+		object known = APIManager.Instance.Vehicles[0];
+		APIManager.Instance.Vehicles.Clear();
+		Trash(5);
+		Assert.True(TestGame.Truck.enabled);
+		Assert.True(TestGame.Notified("errVehicle"));
+		APIManager.Instance.Vehicles.Add(known);
+
 		// A truck that one more container fills is sent to the depot.
 		TestGame.Vehicle.Prefab.GetComponent<VehicleInputManager>().GetCompactor(TestGame.Vehicle.ActiveCompactor).Capacity = TestGame.Vehicle.Garbage + 50;
 		Trash(4);
@@ -145,6 +153,15 @@ public class WorldTests
 		Assert.True(depot.Door.GetCurrentAnimatorStateInfo(0).IsName("Open"));
 		TestGame.At("DepotBay");
 		Assert.False(depot.Door.GetBool("Open"));
+		// An unload the server refuses (it knows the truck no more) gives the truck back and says so.
+		object known = APIManager.Instance.Vehicles[0];
+		APIManager.Instance.Vehicles.Clear();
+		Click("Unload", 8f);
+		Assert.True(TestGame.Truck.enabled);
+		Assert.True(TestGame.Notified("errVehicle"));
+		APIManager.Instance.Vehicles.Add(known);
+		TestGame.At("DepotDoor");
+		TestGame.At("DepotBay");
 		Click("Unload", 8f);
 		Assert.Equal(0, TestGame.Vehicle.Garbage);
 		Assert.Equal("0", TestGame.Label("GarbageAmount"));
