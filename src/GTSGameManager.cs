@@ -2036,9 +2036,9 @@ public class GTSGameManager : CarGameManager
           _local.Save(GameData);
         }
       }
-
-      _local.Ads.OnPause(pauseStatus);
     }
+
+    _local.Ads.OnPause(pauseStatus);
   }
 
   private void OnAchievementUnlocked(object arg)
