@@ -36,7 +36,7 @@ public class EngineData : ScriptableObject {
 
 		// it's beyond, fade the last value out towards 10000rpm
 		if (ub == -1)
-			return Mathf.RoundToInt(Mathf.Lerp(0, TorqueCurve[TorqueCurve.Length-1].torque, (10000 - rpm) / (float)10000));
+			return Mathf.RoundToInt(Mathf.Lerp(0, TorqueCurve[TorqueCurve.Length-1].torque, (10000 - rpm) / (float)(10000 - TorqueCurve[TorqueCurve.Length-1].rpm)));
 
 		// Linear blend between the two bracketing entries, e.g. 100@1000 and 200@2000 give 150 at
 		// 1500.

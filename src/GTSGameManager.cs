@@ -823,8 +823,8 @@ public class GTSGameManager : CarGameManager
       if (custcheck != null && custcheck.Contains("CargoCenter"))
       {
         IList custloc = custcheck["CargoCenter"] as IList;
-        // The Count > 3 check guards reading index 2.
-        if (custloc.Count > 3)
+        // The Count > 2 check guards reading index 2.
+        if (custloc.Count > 2)
           return Convert.ToInt32(custloc[2]) == 1;
       }
     }

@@ -49,10 +49,13 @@ public class IWCarWash : IWAsset
     }
 
     /// <summary>
-    /// Resets the count on re-enable, since exits are missed while the object is inactive.
+    /// Resets the count on re-enable, since exits are missed while the object is inactive; a wash
+    /// that was on is ended (a vehicle still inside enters again).
     /// </summary>
     void OnEnable()
     {
+        if (_count > 0)
+            GGM.OnCarwash(false);
         _count = 0;
     }
 }

@@ -149,7 +149,7 @@ public class IWTrashContainer : IWAsset
     }
 
     /// <summary>
-    /// On the last collider exit, current is cleared even if another container set it since.
+    /// On the last collider exit, current is cleared unless another container set it since.
     /// </summary>
     void OnTriggerExit(Collider other)
     {
@@ -160,7 +160,7 @@ public class IWTrashContainer : IWAsset
         if (vim != null)
         {
             _count--;
-            if (_count == 0)
+            if (_count == 0 && current == this)
             {
                 current = null;
                 GGM.OnTrash(this,false);

@@ -26,6 +26,7 @@ public class ReverseLights : MonoBehaviour {
 				ReverseMat.SetFloat("_Intensity",startValue);
 			}
 		}
+		intensityValue = startValue;
 	}
 	
 	public void Initialize(Material mat) {
@@ -36,6 +37,7 @@ public class ReverseLights : MonoBehaviour {
 			intensityValue = InitialIntensity;
 			ReverseMat.SetFloat("_Intensity",intensityValue);
 		}
+		startValue = intensityValue;
 	}
 	
 	void FixedUpdate () {
