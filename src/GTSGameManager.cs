@@ -823,8 +823,8 @@ public class GTSGameManager : CarGameManager
       if (custcheck != null && custcheck.Contains("CargoCenter"))
       {
         IList custloc = custcheck["CargoCenter"] as IList;
-        // The Count > 3 check guards reading index 2.
-        if (custloc.Count > 3)
+        // The Count > 2 check guards reading index 2.
+        if (custloc.Count > 2)
           return Convert.ToInt32(custloc[2]) == 1;
       }
     }
@@ -1586,6 +1586,20 @@ public class GTSGameManager : CarGameManager
         });
       }
     }
+    else
+    {
+      // A refused load gives the truck back with the container in its place.
+      IWTrashContainer tc = r.Context as IWTrashContainer;
+      OverlayManager.Instance.DoCycle(delegate() {
+        _vim.enabled = true;
+        tc.ResetContainer();
+        _vim.OnCompactorEndTransition();
+      }, delegate() {
+        if (TrafficSystem.Instance() != null)
+          TrafficSystem.Instance().Resume();
+        HandleResponseError(r);
+      });
+    }
   }
 
   public void EnableUnloadControls(bool enable)
@@ -1630,6 +1644,15 @@ public class GTSGameManager : CarGameManager
           UpdateGarbageAmount(vp);
         });
       }
+    }
+    else
+    {
+      OverlayManager.Instance.DoCycle(delegate() {
+        _vim.enabled = true;
+        _vim.OnUnloadEndTransition();
+      }, delegate() {
+        HandleResponseError(r);
+      });
     }
   }
 
@@ -2013,9 +2036,9 @@ public class GTSGameManager : CarGameManager
           _local.Save(GameData);
         }
       }
-
-      _local.Ads.OnPause(pauseStatus);
     }
+
+    _local.Ads.OnPause(pauseStatus);
   }
 
   private void OnAchievementUnlocked(object arg)

@@ -113,6 +113,18 @@ public class WorldTests
 		states[3].RefillTime = SSTools.Seconds() - 1;
 		Engine.Run(1.5f);
 		Assert.Equal(7, ActiveIcons());
+		// Left and come back to, it is offered again.
+		TestGame.At("Container5");
+		TestGame.At("Container3");
+		Assert.True(Shown("Trash"));
+
+		// A load the server refuses (it knows the truck no more) gives the truck back and says so.
+		object known = APIManager.Instance.Vehicles[0];
+		APIManager.Instance.Vehicles.Clear();
+		Trash(5);
+		Assert.True(TestGame.Truck.enabled);
+		Assert.True(TestGame.Notified("errVehicle"));
+		APIManager.Instance.Vehicles.Add(known);
 
 		// A truck that one more container fills is sent to the depot.
 		TestGame.Vehicle.Prefab.GetComponent<VehicleInputManager>().GetCompactor(TestGame.Vehicle.ActiveCompactor).Capacity = TestGame.Vehicle.Garbage + 50;
@@ -141,6 +153,15 @@ public class WorldTests
 		Assert.True(depot.Door.GetCurrentAnimatorStateInfo(0).IsName("Open"));
 		TestGame.At("DepotBay");
 		Assert.False(depot.Door.GetBool("Open"));
+		// An unload the server refuses (it knows the truck no more) gives the truck back and says so.
+		object known = APIManager.Instance.Vehicles[0];
+		APIManager.Instance.Vehicles.Clear();
+		Click("Unload", 8f);
+		Assert.True(TestGame.Truck.enabled);
+		Assert.True(TestGame.Notified("errVehicle"));
+		APIManager.Instance.Vehicles.Add(known);
+		TestGame.At("DepotDoor");
+		TestGame.At("DepotBay");
 		Click("Unload", 8f);
 		Assert.Equal(0, TestGame.Vehicle.Garbage);
 		Assert.Equal("0", TestGame.Label("GarbageAmount"));
@@ -228,6 +249,20 @@ public class WorldTests
 		Click("Ad", 2f);
 		Assert.False(ferry.GateCollider.enabled);
 		Assert.True(TestGame.Vehicle.Ticket);
+
+		// A car still at the toll gate when it is hidden (as the depot hides its cell's assets)
+		// leaves unseen: the next car opens the gate again.
+		SimpleTraffic car = TrafficSystem.Instance().Cars[0];
+		car.enabled = false;
+		car.transform.position = gate.transform.position;
+		Engine.Run(0.1f);
+		gate.Show(false);
+		car.transform.position += Vector3.up * 50f;
+		Engine.Run(0.1f);
+		gate.Show(true);
+		car.transform.position = gate.transform.position;
+		Engine.Run(0.1f);
+		Assert.False(gate.GateCollider.enabled);
 	}
 
 	[Fact]
