@@ -120,11 +120,11 @@ public class AddFundsUI : MonoBehaviour
 
             // Text from the first '(' onward is cut from the store title, e.g. "1000 Coins (Game)"
             // becomes "1000 Coins ". A '(' at position 0 is not cut.
-            int p2 = title.IndexOf('(');
+            int paren = title.IndexOf('(');
 
-            if (p2 > 0)
+            if (paren > 0)
             {
-                title = title.Substring(0, p2);
+                title = title.Substring(0, paren);
             }
 
             // add real price from IAP

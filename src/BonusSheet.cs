@@ -9,9 +9,9 @@ public class BonusSheet : MenuSheet
     {
         base.ActivateSheet();
 
-        foreach (WidgetHelper go in Games)
+        foreach (WidgetHelper game in Games)
         {
-            Tag t = go.GetComponent<Tag>();
+            Tag t = game.GetComponent<Tag>();
 
             // The Tag StringValue is the partner app id. IntValue then holds the installed count,
             // which the selection handler reads later.
@@ -19,13 +19,13 @@ public class BonusSheet : MenuSheet
 
             if (t.IntValue > 0)
             {
-                (go.Widgets[1] as UILabel).text = "+5%";
-                (go.Widgets[0] as UISprite).color = Color.white;
+                (game.Widgets[1] as UILabel).text = "+5%";
+                (game.Widgets[0] as UISprite).color = Color.white;
             }
             else
             {
-                (go.Widgets[0] as UISprite).color = Color.grey;
-                (go.Widgets[1] as UILabel).text = "install";
+                (game.Widgets[0] as UISprite).color = Color.grey;
+                (game.Widgets[1] as UILabel).text = "install";
             }
         }
     }

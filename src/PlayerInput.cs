@@ -240,22 +240,22 @@ public abstract class PlayerInput : MonoBehaviour {
 				_gear = gear;
 				return;
 			}
-			int uigear = gear-_drivetrain.first;
-			int uistart = uigear-_uigearstart;
+			int gearidx = gear-_drivetrain.first;
+			int uigear = gearidx-_uigearstart;
 			
 			// Gears below the first forward gear have no button.
-			if(uigear < 0) return;
+			if(gearidx < 0) return;
 			
-			if(uistart < 0) {
-				uistart = 0;
+			if(uigear < 0) {
+				uigear = 0;
 				_uigearstart = 0;
 				UpdateGears(gear);
 			}
 			// Buttons are grouped in pairs; reaching the pair just past the visible window shifts
 			// it up by two, and reaching its first pair shifts it back down.
-			int driver = uigear/2;
-			int uistartdriv = _uigearstart/2;
-			int driverend = uistartdriv+2;
+			int pair = gearidx/2;
+			int startpair = _uigearstart/2;
+			int endpair = startpair+2;
 			
 			if(_gear >= 0) {
 				if(_gear == _drivetrain.firstReverse) {
@@ -268,21 +268,21 @@ public abstract class PlayerInput : MonoBehaviour {
 			
 			_gear = gear;
 			
-			if(driver == driverend) {
+			if(pair == endpair) {
 				// It shifts up only while at least one gear lies beyond the six buttons.
-				if(uigear < _maxgears && (_uigearstart+5) < _maxgears) {
+				if(gearidx < _maxgears && (_uigearstart+5) < _maxgears) {
 					_uigearstart+=2;
 					UpdateGears(_gear);
 				}
-			}else if(driver == uistartdriv && uigear > 0 && _uigearstart > 0) {
+			}else if(pair == startpair && gearidx > 0 && _uigearstart > 0) {
 				_uigearstart-=2;
 				UpdateGears(_gear);
 			}
 			
 			// Recomputed because the window may have just moved.
-			uistart = uigear-_uigearstart;
+			uigear = gearidx-_uigearstart;
 			
-			EnableGearObject(Gears[uistart], true);
+			EnableGearObject(Gears[uigear], true);
 			
 			
 		}else {

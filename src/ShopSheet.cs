@@ -79,10 +79,10 @@ public class ShopSheet : GTSMenuSheet
 
 			// The store title is cut at its first '(' as AddFundsUI does, e.g. "1000 Coins (Game)".
 			string title = prod.metadata.localizedTitle;
-			int p2 = title.IndexOf('(');
-			if (p2 > 0)
+			int paren = title.IndexOf('(');
+			if (paren > 0)
 			{
-				title = title.Substring(0, p2);
+				title = title.Substring(0, paren);
 			}
 			l.text = title;
 

@@ -153,29 +153,29 @@ public class UpgradeSheet : GTSMenuSheet
 			else
 				ItemPrice.text = string.Empty;
 
-			WidgetHelper lock_anim = Locked.GetComponent<WidgetHelper>();
+			WidgetHelper wh = Locked.GetComponent<WidgetHelper>();
 
 			// Only the first failed condition is shown, in this order: required upgrade,
 			// containers, money, then IAP. With price 500 and funds 320 the text reads "$180
 			// needed".
 			if (p.DependsOn != null && p.DependsOn.Owned == false)
-				(lock_anim.Widgets[0] as UILabel).text = "Requires '" + p.DependsOn.Name + "'";
+				(wh.Widgets[0] as UILabel).text = "Requires '" + p.DependsOn.Name + "'";
 			else if (p.UnlockValue > _vehicle.Containers)
-				(lock_anim.Widgets[0] as UILabel).text = (p.UnlockValue - _vehicle.Containers).ToString() + " containers, $" + p.Price;
+				(wh.Widgets[0] as UILabel).text = (p.UnlockValue - _vehicle.Containers).ToString() + " containers, $" + p.Price;
 			else if (p.Price > _local.Funds)
-				(lock_anim.Widgets[0] as UILabel).text = "$" + (p.Price - _local.Funds).ToString() + " needed";
+				(wh.Widgets[0] as UILabel).text = "$" + (p.Price - _local.Funds).ToString() + " needed";
 			else if (p.Price < 0)
 			{
 				if (!string.IsNullOrEmpty(p.IAPId))
 				{
 					UnityEngine.Purchasing.Product pr = IAPManager.Instance.GetProduct(p.IAPId);
-					(lock_anim.Widgets[0] as UILabel).text = pr.metadata.localizedDescription;
+					(wh.Widgets[0] as UILabel).text = pr.metadata.localizedDescription;
 				}
 				else
-					(lock_anim.Widgets[0] as UILabel).text = string.Empty;
+					(wh.Widgets[0] as UILabel).text = string.Empty;
 			}
 			else
-				(lock_anim.Widgets[0] as UILabel).text = string.Empty;
+				(wh.Widgets[0] as UILabel).text = string.Empty;
 		}
 
 		BuyIAP.SetActive(!string.IsNullOrEmpty(p.IAPId) && p.Owned == false);

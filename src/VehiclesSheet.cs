@@ -126,26 +126,26 @@ public class VehiclesSheet : GTSMenuSheet
 			else
 				ItemPrice.text = string.Empty;
 
-			WidgetHelper lock_anim = Locked.GetComponent<WidgetHelper>();
+			WidgetHelper wh = Locked.GetComponent<WidgetHelper>();
 
 			// Only the first failed condition is shown: containers, then money, then IAP. With
 			// unlock 5 and 2 containers it reads "3 containers, $" and the price.
 			if (vp.UnlockValue > _local.Containers)
-				(lock_anim.Widgets[0] as UILabel).text = (vp.UnlockValue - _local.Containers).ToString() + " containers, $" + vp.Price;
+				(wh.Widgets[0] as UILabel).text = (vp.UnlockValue - _local.Containers).ToString() + " containers, $" + vp.Price;
 			else if (vp.Price > _local.Funds)
-				(lock_anim.Widgets[0] as UILabel).text = "$" + (vp.Price - _local.Funds).ToString() + " needed";
+				(wh.Widgets[0] as UILabel).text = "$" + (vp.Price - _local.Funds).ToString() + " needed";
 			else if (vp.Price < 0)
 			{
 				if (!string.IsNullOrEmpty(vp.IAPId))
 				{
 					UnityEngine.Purchasing.Product p = IAPManager.Instance.GetProduct(vp.IAPId);
-					(lock_anim.Widgets[0] as UILabel).text = p.metadata.localizedDescription;
+					(wh.Widgets[0] as UILabel).text = p.metadata.localizedDescription;
 				}
 				else
-					(lock_anim.Widgets[0] as UILabel).text = string.Empty;
+					(wh.Widgets[0] as UILabel).text = string.Empty;
 			}
 			else
-				(lock_anim.Widgets[0] as UILabel).text = string.Empty;
+				(wh.Widgets[0] as UILabel).text = string.Empty;
 		}
 
 		BuyIAP.SetActive(!string.IsNullOrEmpty(vp.IAPId) && vp.Owned == false);

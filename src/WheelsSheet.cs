@@ -171,9 +171,9 @@ public class WheelsSheet : GTSMenuSheet
 
 	private void UpdateBuySellInfo(WheelProperties p)
 	{
-		// Despite its name, canBuy is true when the wheel cannot be bought with funds: locked, too
+		// locked is true when the wheel cannot be bought with funds: too few containers, too
 		// expensive, or IAP-only (negative price).
-		bool canBuy = p.UnlockValue > _vehicle.Containers || p.Price > _local.Funds || p.Price < 0;
+		bool locked = p.UnlockValue > _vehicle.Containers || p.Price > _local.Funds || p.Price < 0;
 
 		UILabel label = BuySellBtn.GetComponentInChildren<UILabel>();
 
@@ -200,7 +200,7 @@ public class WheelsSheet : GTSMenuSheet
 
 
 			WidgetHelper wh = Locked.GetComponent<WidgetHelper>();
-			// Only the first failing condition is shown, in the same order as canBuy.
+			// Only the first failing condition is shown, in the same order as locked.
 			if (p.UnlockValue > _vehicle.Containers)
 			{
 				((UILabel)wh.Widgets[0]).text = (p.UnlockValue - _vehicle.Containers).ToString() + " containers, $" + p.Price;
@@ -228,8 +228,8 @@ public class WheelsSheet : GTSMenuSheet
 		}
 
 		BuyIAP.SetActive(!string.IsNullOrEmpty(p.IAPId) && !p.Owned);
-		Locked.SetActive(canBuy && !p.Owned);
-		BuySellBtn.isEnabled = !p.Owned && !canBuy;
+		Locked.SetActive(locked && !p.Owned);
+		BuySellBtn.isEnabled = !p.Owned && !locked;
 		BuySellBtn.UpdateColor(true);
 
         _vim.SetWheels(p);
