@@ -8,7 +8,7 @@ public class AchievementManager
     /// Maps each progress key to the achievements listening on it, each still locked when it was
     /// listed. An achievement with two keys sits in two lists.
     /// </summary>
-    Dictionary<string, BetterList<Achievement>> _as = new Dictionary<string, BetterList<Achievement>>();
+    Dictionary<string, BetterList<Achievement>> _listeners = new Dictionary<string, BetterList<Achievement>>();
     List<string> _unlocked = new List<string>(); 
 
     /// <summary>
@@ -44,7 +44,7 @@ public class AchievementManager
     public void Initialize(bool services)
     {
         _services = services;
-        _as.Clear();
+        _listeners.Clear();
 
         Add(new Achievement_One());
         Add(new Achievement_Ten());
@@ -95,12 +95,12 @@ public class AchievementManager
         for (int i = 0; i < a.Keys.Length; ++i)
         {
             string key = a.Keys[i];
-            if (_as.ContainsKey(key))
-                lst = _as[key];
+            if (_listeners.ContainsKey(key))
+                lst = _listeners[key];
             else
             {
                 lst = new BetterList<Achievement>();
-                _as.Add(key, lst);
+                _listeners.Add(key, lst);
             }
 
             // The stored progress for each key is replayed before the achievement is listed. If
@@ -143,9 +143,9 @@ public class AchievementManager
         // it.
         TrackProgress(key, args);
 
-        if (_as.ContainsKey(key))
+        if (_listeners.ContainsKey(key))
         {
-            BetterList<Achievement> lst = _as[key];
+            BetterList<Achievement> lst = _listeners[key];
             for (int i = 0; i < lst.Count; ++i)
             {
                 bool unlocked = lst[i].Unlocked;
@@ -233,7 +233,7 @@ public class AchievementManager
     {
         _progress.Clear();
         _unlocked.Clear();
-        _as.Clear();
+        _listeners.Clear();
     }
 
     public int GetAchievementProgress(Achievement a)

@@ -46,9 +46,9 @@ public class AdsManager
         }
     }
 
-    void InitializeBanner(string gameid, bool dev)
+    void InitializeBanner(string adUnitId, bool dev)
     {
-        _banner = new BannerView(gameid, AdSize.Banner, AdPosition.Top);
+        _banner = new BannerView(adUnitId, AdSize.Banner, AdPosition.Top);
         _banner.OnAdLoaded += HandleBannerLoaded;
         _banner.OnAdClosed += HandleBannerClosed;
         _banner.LoadAd(createAdRequest());
@@ -142,7 +142,7 @@ public class AdsManager
         _onCompleted = onCompleted;
 
         // This reward callback runs onCompleted only on a Finished result.
-        var options = new ShowOptions { resultCallback = VideoCallback };
+        var options = new ShowOptions { resultCallback = RewardedVideoCallback };
         Advertisement.Show("rewardedVideo", options);
         _adVisible = true;
     }
@@ -155,7 +155,7 @@ public class AdsManager
         _onCompleted = done;
 
         // This plain video calls done for any result, including a skip or a failure.
-        var adv = new ShowOptions { resultCallback = ReadyCallback };
+        var adv = new ShowOptions { resultCallback = PlainVideoCallback };
         Advertisement.Show("video", adv);
         _adVisible = true;
     }
@@ -168,7 +168,7 @@ public class AdsManager
         }
     }
 
-    void VideoCallback(ShowResult res)
+    void RewardedVideoCallback(ShowResult res)
     {
         _adVisible = false;
         if (res == ShowResult.Finished && _onCompleted != null)
@@ -177,7 +177,7 @@ public class AdsManager
         }
     }
 
-    void ReadyCallback(ShowResult res)
+    void PlainVideoCallback(ShowResult res)
     {
         _adVisible = false;
         if (_onCompleted != null)

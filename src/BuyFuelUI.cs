@@ -85,8 +85,8 @@ public class BuyFuelUI : MonoBehaviour
         AmountLbl.text = "Fill up " + (_amount / 1000.0f).ToString("0.#") + " litres";
         PayLbl.text = "Pay $" + price;
         AdLbl.text = ads ? "View ad to receive " + (_adAmount / 1000.0f).ToString("0.#") + " litres!" : "Free fuel not available!";
-        var up = AdLbl.GetComponentInParent<UIButton>();
-        up.isEnabled = ads;
+        var adButton = AdLbl.GetComponentInParent<UIButton>();
+        adButton.isEnabled = ads;
         var ta = GetComponent<TweenAlpha>();
         ta.onFinished.Clear();
         ta.value = 0;

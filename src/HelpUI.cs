@@ -75,9 +75,9 @@ public class HelpUI:MonoBehaviour
         gameObject.SetActive(true);
         AdLbl.text = ads ? "View ad to receive free help!" : "Free help not available!";
         PayLbl.text = "Pay $" + adValue;
-        var up =AdLbl.GetComponentInParent<UIButton>();
+        var adButton =AdLbl.GetComponentInParent<UIButton>();
         // The ad button is disabled when no ad is offered, so OnBuyAds cannot be reached by a tap.
-        up.isEnabled = ads;
+        adButton.isEnabled = ads;
         var ta = GetComponent<TweenAlpha>();
         ta.onFinished.Clear();
         ta.value = 0;

@@ -50,10 +50,10 @@ public class LCDEngine : MonoBehaviour
         foreach (var td in ep.TorqueCurve)
         {
             // kW from torque in Nm and rpm; e.g. 2000 Nm at 1200 rpm gives about 251 kW.
-            int temp = Mathf.RoundToInt((td.torque * td.rpm) / 9548.8f);
-            if (temp > maxpower)
+            int power = Mathf.RoundToInt((td.torque * td.rpm) / 9548.8f);
+            if (power > maxpower)
             {
-                maxpower = temp;
+                maxpower = power;
             }
         }
 

@@ -17,13 +17,13 @@ public class LCDVehicle : MonoBehaviour
         if (vp && drive)
         {
             VehicleName.text = vp.Name;
-            int power, rpm;
+            int power, torque, rpm;
             TorqueCurveData[] data = vp.GetTorqueCurve();
             // Power and torque are both read with the argument 100, unlike the upgrade display.
             EngineData.GetMaxPower(data, out power, out rpm, 100);
             EnginePower.text = power.ToString() + "HP @ " + rpm.ToString() + "RPM";
-            EngineData.GetMaxTorque(data, out power, out rpm, 100);
-            Property1.text = power.ToString() + "Nm @ " + rpm.ToString() + "RPM";
+            EngineData.GetMaxTorque(data, out torque, out rpm, 100);
+            Property1.text = torque.ToString() + "Nm @ " + rpm.ToString() + "RPM";
             Property2.text = (vp.GetGears().Length - 2).ToString() + " gears";
             Property3.text = vp.Containers.ToString() + (vp.Containers == 1 ? " container" : " containers");
             // Mileage is stored in metres; integer division drops the remainder, so 1999 shows as

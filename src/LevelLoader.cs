@@ -12,7 +12,7 @@ public class LevelLoader : MonoBehaviour
 
     public Light LoadingLight;
 
-    private AsyncOperation _an = null;
+    private AsyncOperation _loadOperation = null;
     private LocalPlayer _local;
     private float _loadStart = 0f;
 
@@ -29,7 +29,7 @@ public class LevelLoader : MonoBehaviour
         // e.g. 1920x1080 becomes 1280x720.
         if (_local.GameQuality == Quality.eLow && Screen.height >= 1080)
         {
-            float ratio = (float)Screen.width / (float)Screen.height;
+            float ratio = (float)Screen.width / Screen.height;
             Screen.SetResolution(Mathf.RoundToInt(720 * ratio), 720, true);
         }
 
@@ -50,7 +50,7 @@ public class LevelLoader : MonoBehaviour
         // elsewhere.
         if (_loadStart == 0)
         {
-            _an = SceneManager.LoadSceneAsync(Globals.NextLevelName);
+            _loadOperation = SceneManager.LoadSceneAsync(Globals.NextLevelName);
             // Cleared so a stale target is never loaded again.
             Globals.NextLevelName = null;
         }
@@ -60,13 +60,13 @@ public class LevelLoader : MonoBehaviour
 
     void Update()
     {
-        if (_an != null)
+        if (_loadOperation != null)
         {
-            ProgressLabel.text = "Loading... " + Mathf.RoundToInt(_an.progress * 100f).ToString() + "%";
+            ProgressLabel.text = "Loading... " + Mathf.RoundToInt(_loadOperation.progress * 100f).ToString() + "%";
 
             if (LoadingLight)
             {
-                LoadingLight.intensity = _an.progress;
+                LoadingLight.intensity = _loadOperation.progress;
             }
         }
         else
@@ -77,7 +77,7 @@ public class LevelLoader : MonoBehaviour
         // Fires once: _loadStart is reset to zero after the load starts.
         if (_loadStart > 0f && _loadStart < Time.time)
         {
-            _an = SceneManager.LoadSceneAsync(Globals.NextLevelName);
+            _loadOperation = SceneManager.LoadSceneAsync(Globals.NextLevelName);
             Globals.NextLevelName = null;
             _loadStart = 0f;
         }

@@ -73,9 +73,9 @@ public class TollUI : MonoBehaviour
         gameObject.SetActive(true);
         PayLbl.text = "Pay $" + price + " " + what;
         AdLbl.text = ads ? "View ad to get a free " + what + "!" : "Free " + what + " not available!";
-        var up = AdLbl.GetComponentInParent<UIButton>();
+        var adButton = AdLbl.GetComponentInParent<UIButton>();
         // The ad button is disabled when no ad is offered, so OnAdToll cannot be reached by a tap.
-        up.isEnabled = ads;
+        adButton.isEnabled = ads;
         var ta = GetComponent<TweenAlpha>();
         ta.onFinished.Clear();
         ta.value = 0;
