@@ -851,20 +851,17 @@ public class GTSGameManager : CarGameManager
   {
     if (_localVehicle)
     {
-      VehicleInputManager vim = _vim;
-      bool state = vim.ChangeHeadlights();
+      bool state = _vim.ChangeHeadlights();
 
       // update headlights button color
       if (state)
       {
-        GameMenuHelper gmh = GameMenuHelper.Instance;
-        gmh.Headlights.defaultColor = Color.green;
+        GameMenuHelper.Instance.Headlights.defaultColor = Color.green;
         _gmh.HeadlightBeam.gameObject.SetActive(true);
       }
       else
       {
-        GameMenuHelper gmh = GameMenuHelper.Instance;
-        gmh.Headlights.defaultColor = Color.white;
+        GameMenuHelper.Instance.Headlights.defaultColor = Color.white;
         _gmh.HeadlightBeam.gameObject.SetActive(false);
       }
     }
@@ -1101,8 +1098,8 @@ public class GTSGameManager : CarGameManager
   {
     if (!_iwready)
       return;
-    bool h = IWMinimap.Instance.IsVisible();
-    IWMinimap.Instance.Show(!h);
+    bool visible = IWMinimap.Instance.IsVisible();
+    IWMinimap.Instance.Show(!visible);
     _gmh.MinimapBtn.defaultColor = IWMinimap.Instance.IsVisible() ? Color.blue : Color.white;
   }
 
@@ -1412,12 +1409,12 @@ public class GTSGameManager : CarGameManager
     IWCell c = IWPlayer.Instance.Cell;
 
     // find nearest direction
-    BetterList<IWRoadData> tes = new BetterList<IWRoadData>();
-    BetterList<IWRoadData> tos = new BetterList<IWRoadData>();
-    c.GetAllTrafficEntries(tes, tos);
+    BetterList<IWRoadData> entries = new BetterList<IWRoadData>();
+    BetterList<IWRoadData> exits = new BetterList<IWRoadData>();
+    c.GetAllTrafficEntries(entries, exits);
 
     IWRoadData rd = null;
-    foreach (IWRoadData dr in tes)
+    foreach (IWRoadData dr in entries)
     {
       if (dr.direction == _activeCellEntry)
       {
@@ -1428,7 +1425,7 @@ public class GTSGameManager : CarGameManager
     // If there is no entry matching the direction the truck came from, the first entry is used.
     // This assumes the cell has at least one entry.
     if (rd == null)
-      rd = tes[0];
+      rd = entries[0];
 
     TrafficWaypoint wp = rd.waypoint;
     // Moves along the road past waypoints tagged NoTruckSpawn.
@@ -1464,8 +1461,7 @@ public class GTSGameManager : CarGameManager
   {
     _vim.CameraScript.enabled = true;
     _vim.enabled = true;
-    int fp = (int) arg;
-    UpdateFunds(fp);
+    UpdateFunds((int) arg);
   }
 
   void OnRewardBonus()
@@ -1690,7 +1686,7 @@ public class GTSGameManager : CarGameManager
     // update garbage amount indicator
     UISlider ts = _gmh.GarbageAmount.GetComponentInParent<UISlider>();
     if (ts)
-      ts.value = (float)vp.Garbage / (float)vp.GarbageCapacity;
+      ts.value = (float)vp.Garbage / vp.GarbageCapacity;
   }
 
   private bool IsContainerAvailable(object args)
@@ -1728,14 +1724,14 @@ public class GTSGameManager : CarGameManager
     if (cs.RefillTime == 0)
     {
       // re-calculate fly probability relative to current map pos
-      IWCell p = c.GetComponentInParent<IWCell>(); 
+      IWCell cell = c.GetComponentInParent<IWCell>(); 
       // The fly probability grows linearly with grid distance from the depot cell (1, -2) and is
       // clamped by Lerp at 14 cells. For example, a container 7 cells away gets 0.3.
-      float dx = Mathf.Abs(DEPOT_X - p.X);
-      float dy = Mathf.Abs(DEPOT_Y - p.Y);
-      float dz = Mathf.Sqrt((dx*dx) + (dy*dy));
+      float dx = Mathf.Abs(DEPOT_X - cell.X);
+      float dy = Mathf.Abs(DEPOT_Y - cell.Y);
+      float dist = Mathf.Sqrt((dx*dx) + (dy*dy));
 
-      c.FlyProbability = Mathf.Lerp(0.1f, 0.5f, dz/14.0f);
+      c.FlyProbability = Mathf.Lerp(0.1f, 0.5f, dist/14.0f);
     }
     return cs.RefillTime == 0;
   } 
@@ -1871,11 +1867,11 @@ public class GTSGameManager : CarGameManager
     if (!_vim)
       return;
 
-    BeaconLight sl = _vim.GetComponent<BeaconLight>();
-    bool bb = !sl.IsActive;
-    sl.Activate(bb);
+    BeaconLight beacon = _vim.GetComponent<BeaconLight>();
+    bool active = !beacon.IsActive;
+    beacon.Activate(active);
     UIButton b = UIButton.current;
-    b.defaultColor = bb ? SSTools.darkgreen : Color.white;
+    b.defaultColor = active ? SSTools.darkgreen : Color.white;
   }
 
   public void OnParkingBrake()

@@ -40,12 +40,12 @@ public class MenuGameManager : MonoBehaviour
     /// </summary>
     private int                 _initFrame = -1;
 
-    private static MenuGameManager __instance;
+    private static MenuGameManager _instance;
     public  static MenuGameManager Instance
     {
         get
         {
-            return __instance;
+            return _instance;
         }
     }
 
@@ -70,31 +70,31 @@ public class MenuGameManager : MonoBehaviour
         // e.g. 4:3 tablets.
         if (Screen.width > Screen.height)
         {
-            if (((float)Screen.width / (float)Screen.height) < 1.5f)
+            if (((float)Screen.width / Screen.height) < 1.5f)
             {
                 Camera.main.fieldOfView = 75f;
             }
         }
         else
         {
-            if (((float)Screen.height / (float)Screen.width) < 1.5f)
+            if (((float)Screen.height / Screen.width) < 1.5f)
             {
                 Camera.main.fieldOfView = 75f;
             }
         }
-        __instance = this;
+        _instance = this;
     }
 
     private void Start()
     {        
-        bool localFound = false;
-        bool dataCorrupted = false;
+        bool firstEntry = false;
+        bool noSave = false;
         _local = LocalPlayer.Instance();
         _api = APIManager.Instance;
  
         MenuSheet[] sheets = Sheets.GetComponentsInChildren<MenuSheet>(true);
 
-        // The save is loaded only once per session; localFound is true only on that first menu
+        // The save is loaded only once per session; firstEntry is true only on that first menu
         // entry.
         if (!_local.SaveGameLoaded)
         {
@@ -119,10 +119,10 @@ public class MenuGameManager : MonoBehaviour
                     vp.Owned = true;
                 }
 
-                dataCorrupted = true;
+                noSave = true;
             }
             
-            localFound = true;
+            firstEntry = true;
             _local.SaveGameLoaded = true;
         }
 
@@ -144,7 +144,7 @@ public class MenuGameManager : MonoBehaviour
         GarageSheet.SpawnVehicle(_local.VehicleID);
 
         // Ads and stat sync start only on later menu entries, never right after the first load.
-        if (!localFound)
+        if (!firstEntry)
         {
             if (_local.IsAds() && _local.Ads.IsVideoReady())
             {
@@ -152,12 +152,12 @@ public class MenuGameManager : MonoBehaviour
             }
         }
 
-        if (!localFound)
+        if (!firstEntry)
         {
             _syncStatsTimer = vp_Timer.In(1f, SyncronizeStats);
         }
 
-        if (dataCorrupted)
+        if (noSave)
         {
             MessageManager.Instance.AddMessage("We use device identifiers to personalise your profile and ads.", "Info");
         }
@@ -252,8 +252,7 @@ public class MenuGameManager : MonoBehaviour
                 IList iitems = r.Dict["items"] as IList;
                 foreach (long itemID in iitems)
                 {
-                    int id = (int)itemID;
-                    _local.AddItem(id);
+                    _local.AddItem((int)itemID);
                 }
 
                 itemsChanged = _data.UpdateActiveItems();
@@ -346,8 +345,7 @@ public class MenuGameManager : MonoBehaviour
                 IList iitems = r.Dict["items"] as IList;
                 foreach (long itemID in iitems)
                 {
-                    int id = (int)itemID;
-                    _local.AddItem(id);
+                    _local.AddItem((int)itemID);
                 }
             }
             if (r.Dict.Contains("vehicles"))
