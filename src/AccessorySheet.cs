@@ -296,7 +296,7 @@ public class AccessorySheet : GTSMenuSheet
         dict.Add("itemid", _current.ID);
         dict.Add("id", _local.ActiveProfile.ID);
 
-        _api.SendRequest("/buyitem/", dict, new APIManager._ResponseCallback(BuyItemCallback), null);
+        _api.SendRequest("/buyitem/", dict, BuyItemCallback);
     }
 
     private void BuyItemCallback(APIResponse r)

@@ -34,7 +34,7 @@ public class CompactorsSheet : GTSMenuSheet
 
         for (int i = 0; i < Compactors.Length; i++)
         {
-            GameObject go = Compactors[i].gameObject;
+            GameObject go = Compactors[i];
             Tag t = go.GetComponent<Tag>();
             UIButton b = Compactors[i].GetComponent<UIButton>();
 
@@ -223,7 +223,7 @@ public class CompactorsSheet : GTSMenuSheet
         dict.Add("itemid", _current.ID);
         dict.Add("id", _local.ActiveProfile.ID);
 
-        _api.SendRequest("/buyitem/", dict, new APIManager._ResponseCallback(BuyItemCallback), null);
+        _api.SendRequest("/buyitem/", dict, BuyItemCallback);
     }
 
     private void BuyItemCallback(APIResponse r)

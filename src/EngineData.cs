@@ -40,7 +40,7 @@ public class EngineData : ScriptableObject {
 
 		// Linear blend between the two bracketing entries, e.g. 100@1000 and 200@2000 give 150 at
 		// 1500.
-		return Mathf.RoundToInt(Mathf.Lerp(TorqueCurve[lb].torque, TorqueCurve[ub].torque, ((float)TorqueCurve[lb].rpm - rpm) / ((float)TorqueCurve[lb].rpm - TorqueCurve[ub].rpm)));
+		return Mathf.RoundToInt(Mathf.Lerp(TorqueCurve[lb].torque, TorqueCurve[ub].torque, (TorqueCurve[lb].rpm - rpm) / (float)(TorqueCurve[lb].rpm - TorqueCurve[ub].rpm)));
 	}
 
 	// 9548.8 is 1rpm in kw per second

@@ -139,7 +139,7 @@ public class GTSMenuSheet : MenuSheet
     {
         // The ad reward shown is AdValue scaled by the bonus; e.g. 100 with bonus 0.25 shows 125.
         AddFunds.Show( Mathf.RoundToInt(_local.AdValue * (1.0f+_local.Bonus)), _local.Ads.IsRewardedVideoReady(), 
-            OnFundsIapCallback, new SSTools.Callback(OnFundsAdCallback), null);
+            OnFundsIapCallback, OnFundsAdCallback, null);
     }
 
     /// <summary>

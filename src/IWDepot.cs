@@ -41,15 +41,12 @@ public class IWDepot : IWAsset
     {
         if (Time.time > _time)
         {
-            var ggm = GameManager.Instance() as GTSGameManager;
-            ggm.ProcessDepot(this);
+            (GameManager.Instance() as GTSGameManager).ProcessDepot(this);
 
             _time = Time.time + 1;
 
-            var p = IWPlayer.Instance;
-
             var inside = false;
-            var hits = Physics.RaycastAll(p.Transf.position, Vector3.down);            
+            var hits = Physics.RaycastAll(IWPlayer.Instance.Transf.position, Vector3.down);            
             foreach(var v in hits)
             {
                 if (v.collider.tag == "DepotGround")

@@ -117,10 +117,8 @@ public class ProcessingPlant : MonoBehaviour {
 	
 	public void Deserialize(System.Collections.IDictionary data) {
 		
-		System.Collections.IDictionary d = (System.Collections.IDictionary) data;
-		
-		_time = SSTools.GetDictInt("Time",d);
-		_amount = SSTools.GetDictFloat("Amount",d);
+		_time = SSTools.GetDictInt("Time",data);
+		_amount = SSTools.GetDictFloat("Amount",data);
 		
 	}
 }

@@ -50,7 +50,7 @@ public class ProgressScroller : MonoBehaviour {
 		_tws.duration = StepDuration;
 		// The step size fits the count into Duration, e.g. 0..1000 or 1000..0 over 5s/0.25s is 20
 		// steps of 50; it is at least 1.
-		_step = Mathf.Clamp(Mathf.CeilToInt((float)Mathf.Abs(value)/(float)steps),1,int.MaxValue);
+		_step = Mathf.Clamp(Mathf.CeilToInt(Mathf.Abs(value)/(float)steps),1,int.MaxValue);
 		
 		if(value < 0) {
 			_step = -_step;
@@ -60,7 +60,7 @@ public class ProgressScroller : MonoBehaviour {
 		
 		// When the values are equal there are no steps, so the final value is shown and the count
 		// completes straight away.
-		int count = Mathf.CeilToInt((float)value/(float)_step);
+		int count = Mathf.CeilToInt(value/(float)_step);
 		if(count == 0) {
 			ActiveValue.text = ((ShowSign ? (_current >= 0 ? "+" : string.Empty) : string.Empty ) + _current.ToString());
 			if(_onCompleted != null) _onCompleted();
@@ -97,13 +97,13 @@ public class ProgressScroller : MonoBehaviour {
 		_tws.ResetToBeginning();
 		
 		if(Progress && ProgressEnd != 0) {
-			Progress.value = Mathf.Clamp01(((float)(ProgressBegin+_current))/(float)ProgressEnd);
+			Progress.value = Mathf.Clamp01((ProgressBegin+_current)/(float)ProgressEnd);
 		}
 	}
 	
 	protected virtual void UpdateProgress() {
 		if(!Progress) return;
 		if(ProgressEnd == 0) return;
-		Progress.value = Mathf.Clamp01(((float)(ProgressBegin+_current))/(float)ProgressEnd);
+		Progress.value = Mathf.Clamp01((ProgressBegin+_current)/(float)ProgressEnd);
 	}
 }

@@ -213,7 +213,7 @@ public class WheelsSheet : GTSMenuSheet
 			{
 				if (!string.IsNullOrEmpty(p.IAPId))
 				{
-					UnityEngine.Purchasing.Product product = IAPManager.Instance.GetProduct(p.IAPId);
+					Product product = IAPManager.Instance.GetProduct(p.IAPId);
 					((UILabel)wh.Widgets[0]).text = product.metadata.localizedDescription;
 				}
 				else
