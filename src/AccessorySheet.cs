@@ -127,7 +127,7 @@ public class AccessorySheet : GTSMenuSheet
                 _initialCenterOn = go.transform;
             }
 
-            // show prev selected accessory 
+            // hide prev selected accessory 
             if (curId != prevId && p.ID == prevId)
             {
                 p.Show(false);

@@ -69,13 +69,13 @@ public class Achievement
             }
             else if (args is int)
             {
-                // Convert.ToInt32 rounds, so a float of 0.6 already counts as 1 and completes.
                 _completed = System.Convert.ToInt32(args) >= 1;
                 if (_completed)
                     UnlockAchievement();
             }
             else if (args is float)
             {
+                // Convert.ToInt32 rounds, so a float of 0.6 already counts as 1 and completes.
                 _completed = System.Convert.ToInt32(args) >= 1;
                 if (_completed)
                     UnlockAchievement();

@@ -381,7 +381,7 @@ public class APIManager : MonoBehaviour
 			dr.Add ("funds", Funds);
 			dr.Add ("jobs", Containers);
 			dr.Add ("token", "token");
-			dr.Add ("advalue", (int)200);
+			dr.Add ("advalue", 200);
 			dr.Add ("fuelprice", (float)1185/1000);
 			dr.Add ("statserial", "statserial");
 			dr.Add ("secure", true);
@@ -412,7 +412,7 @@ public class APIManager : MonoBehaviour
 			if (d.Contains("name")) {
 				dr.Add ("name", d["name"]);
 			}
-			dr.Add ("id", (int)0);
+			dr.Add ("id", 0);
 			if (d.Contains("uniqueid")) {
 				dr.Add ("uniqueid", d["uniqueid"]);
 			}

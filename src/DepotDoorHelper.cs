@@ -4,7 +4,7 @@ public class DepotDoorHelper : MonoBehaviour {
 	private IWDepot _depot;
 
 	void Start () {
-		// Looked up once at Start; the door events below do not use it yet.
+		// Looked up once at Start; the door events below do not use it.
 		_depot = GetComponentInParent<IWDepot>();
 	}
 

@@ -95,7 +95,6 @@ public class GarageSheet : GTSMenuSheet
 
         // Turn off any control of the car
         VehicleInputManager vim = _activeVehicle.GetComponent<VehicleInputManager>();
-        // The menu vehicle is only for display, so player input on it is switched off.
         vim.enabled = false;
 
         foreach(GameObject g in vim.ExteriorObjects)
